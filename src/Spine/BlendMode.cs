@@ -1,0 +1,8 @@
+namespace Spine {
+	/// <summary>
+	/// Member names are lowercase, and a case-sensitive parse by name must match.
+	/// </summary>
+	public enum BlendMode {
+		normal, additive, multiply, screen
+	}
+}
