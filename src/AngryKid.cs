@@ -7,6 +7,7 @@ public partial class AngryKid : NetworkBehaviour {
 	public float slowMultiply = 1f;
 	public bool flip;
 	public bool state = true;
+	public Vector3 redBallPosition;
 	
 	void Start () {
 		// In multiplayer scenes a kid left of x 0 is mirrored to face right, the same as setting

@@ -13,6 +13,9 @@ public partial class BallGoal : MonoBehaviour {
 	private bool startedPlaying = false;
 
 	public float newX = 3.75f;
+	public Vector3 initialPosition;
+	private GameObject multiplayerPlayer;
+	private GameObject fireworks;
 
 	// Use this for initialization
 	void Start () {

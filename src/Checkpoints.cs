@@ -1,5 +1,4 @@
 using UnityEngine;
-using Stores;
 using UnityEngine.Analytics;
 using UnityEngine.UI;
 using UnityEngine.Advertisements;
@@ -21,6 +20,8 @@ public partial class Checkpoints : MonoBehaviour
 	public int direction = 1;
 	string checkpointStoredString = string.Empty;
 	string checkpointProblemsString = string.Empty;
+	GameObject popupButton;
+	GameObject instantiatedPopupButton;
 
 	/// <summary>
 	/// Caches the translated popup texts once so the ad callback only assigns strings. Always uses

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Collections.Generic;
 using UnityEngine;
 using Translation;
 using UnityEngine.UI;
@@ -17,6 +18,14 @@ public partial class DailyRewards : MonoBehaviour
     string dailyRewardDay4 = string.Empty;
     string dailyRewardDay5 = string.Empty;
     string dailyRewardClose = string.Empty;
+
+    List<GameObject> checks;
+    GameObject[] rewards;
+    GameObject closeButton;
+    GameObject dailyText;
+    GameObject settingsPopup;
+    GameObject takeButton;
+    public GameObject mapCanvas;
 
     #region UnityMethods
 

@@ -11,6 +11,7 @@ public partial class Dog : NetworkBehaviour
     public bool idle = true,useInitPos;
     public LTDescr anim;
     private float d;
+    private Vector3 p, s;
     // Start is called before the first frame update
     void Start()
     {

@@ -7,6 +7,7 @@ public partial class DogTrigger : NetworkBehaviour
     public bool triggered;
     public bool triggering;
     public int type;
+    GameObject dog;
     // Start is called before the first frame update
     void Start()
     {

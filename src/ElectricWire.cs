@@ -3,6 +3,8 @@ using UnityEngine;
 public partial class ElectricWire : MonoBehaviour
 {
     bool state = true;
+    GameObject wireCollider;
+    Vector3 initialPosition, finalPosition;
     void Start()
     {
         wireCollider.transform.position = initialPosition;

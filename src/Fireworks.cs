@@ -3,6 +3,8 @@ using UnityEngine;
 public partial class Fireworks : MonoBehaviour
 {
 
+    GameObject[] confetties;
+
     #region UnityMethods
 
     void Start()

@@ -11,6 +11,7 @@ public partial class FloatingBubble : MonoBehaviour {
 	private int lean;
 	public float posY = 600;
 	public string level = string.Empty;
+	private GameObject floatingBubbleText;
 
 	// Use this for initialization
 	void Start () {

@@ -6,6 +6,7 @@ public partial class GoldenBall : MonoBehaviour {
     public bool picked;
     public int ballId;
     public bool tutorial;
+    public GameObject ballCounter;
 
     private float originalYPosition;
 

@@ -6,6 +6,8 @@ public partial class JarWoman : MonoBehaviour
     public bool externalCanThrow = true;
     bool canThrow = true;
     bool state = true;
+    GameObject redJar;
+    GameObject internalCollider;
     // Start is called before the first frame update    
     void Start()
     {

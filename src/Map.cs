@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Facebook.Unity;
 using SimpleJSON;
-using MovementEffects;
 using UnityEngine.EventSystems;
 using UnityEngine.Analytics;
 
@@ -23,6 +22,30 @@ public partial class Map : MonoBehaviour {
 	bool levelControl = false;
 
 	public List<Sprite> comingSoonImages;
+
+	public GameObject player;
+	public GameObject clouds1;
+	public GameObject clouds2;
+	public GameObject clouds3;
+	public GameObject loadingPanel;
+	public GameObject loadingIdle;
+	private GameObject[] levels;
+	private GameObject scrollRect;
+	private GameObject selectedGameNode;
+	private GameObject facebookGlobe;
+	private GameObject introPanel;
+	private GameObject introBgPanel;
+	private GameObject introImagePanel;
+	private GameObject skipButton;
+	private GameObject introText;
+	private GameObject introTextTutorial;
+	private GameObject tutorial;
+	private GameObject achievementText;
+	private GameObject comingSoonLevels;
+	private GameObject coinsText;
+	private GameObject lifesText;
+	private GameObject bigClouds;
+	private GameObject water1;
 
 	private LTDescr d;
 

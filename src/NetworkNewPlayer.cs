@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Supyrb;
 using UnityEngine.SceneManagement;
-using GameAnalyticsSDK;
 using UnityEngine.Advertisements;
 using UnityEngine.Networking;
 using UnityStandardAssets.ImageEffects;

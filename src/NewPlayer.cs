@@ -82,6 +82,26 @@ public partial class NewPlayer : NetworkBehaviour {
 	protected Color[] colors = {Color.red, Color.yellow, Color.green, Color.cyan, Color.blue, Color.magenta};
 	protected int currentColorIndex = 0;
 
+	protected GameObject sprite;
+	public Vector3 initialPosition;
+	protected Vector3 lastPosition;
+	protected Vector3 extraLifePosition;
+	protected Vector3 firstPosition;
+	protected Vector3 goalCameraPosition;
+	protected GameObject lifesText;
+	protected GameObject invincibleText;
+	protected GameObject slowTimeText;
+	protected GameObject extraLifeText;
+	protected GameObject invincibleButton;
+	protected GameObject slowTimeButton;
+	protected GameObject extraLifeButton;
+	protected GameObject kickerBar;
+	protected GameObject tapFinger;
+	protected GameObject trapDoor;
+	protected GameObject powerUps;
+	protected GameObject[] platforms;
+	protected GameObject networkManager;
+
 	private bool hasNetwork;
 
 	public virtual void Awake() {

@@ -4,6 +4,8 @@ using UnityEngine.Networking;
 public partial class RedBall : NetworkBehaviour {
 	public int direction = 1;
 	public float slowMultiply = 1f;
+	public Vector3 initialPosition;
+	GameObject multiplayer;
 	
 	void Start () {
 		GameObject player = GameObject.Find ("Player");

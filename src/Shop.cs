@@ -31,6 +31,31 @@ public partial class Shop : MonoBehaviour {
 
 	public bool iapEnabled = true;
 
+	public GameObject loadingPanel;
+	public GameObject coins1Text;
+	public GameObject coins2Text;
+	public GameObject coins3Text;
+	GameObject IAPPPanel;
+	GameObject buyButton;
+	GameObject buyCoins1Button;
+	GameObject buyCoins2Button;
+	GameObject buyCoins3Button;
+	GameObject buyPopup;
+	GameObject buyPopupText;
+	GameObject coinsText;
+	GameObject lifesText;
+	GameObject confirmBg;
+	GameObject errorPopup;
+	GameObject errorPopupText;
+	GameObject nextButton;
+	GameObject previousButton;
+	GameObject noCoinsPopup;
+	GameObject popup;
+	GameObject puText1;
+	GameObject puText2;
+	GameObject puText3;
+	GameObject restorePopup;
+
 	string shopLives = string.Empty;
 	string shopCoins = string.Empty;
 	string shopSlowTime = string.Empty;

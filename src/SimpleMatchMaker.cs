@@ -14,6 +14,17 @@ public partial class SimpleMatchMaker : MonoBehaviour
     public bool canCheckDisconnect;
 	public bool destroyMatch;
     public int hasWon = 0;
+    public GameObject kickerBar;
+    public GameObject tapFinger;
+    GameObject canvas;
+    GameObject matchUI;
+    GameObject usersInfo;
+    GameObject user1Text;
+    GameObject user2Text;
+    GameObject user1Image;
+    GameObject user2Image;
+    GameObject waitingText;
+    GameObject[] objectToBeSpawned;
 
 	string defaultMatchName = GameData.MultiPlayerRoom;
 	string defaultMatchPass = GameData.MultiPlayerPass;

@@ -21,6 +21,17 @@ public partial class TrophyRoom : MonoBehaviour
     public int minPage = -1;
     public int maxPage = 1;
     public int totalPages = 3;
+    private GameObject[] trophies;
+    private GameObject achievementText;
+    private GameObject coinsText;
+    private GameObject currentPageText;
+    private GameObject infoPanel;
+    private GameObject infoPanelImage;
+    private GameObject infoPanelText;
+    private GameObject nextButton;
+    private GameObject prevButton;
+    private GameObject trophyImage;
+    private GameObject wrapper;
         
     /// <summary>
     /// These literals are only fallbacks. Start overwrites every entry with translated text, and

@@ -8,6 +8,10 @@ public partial class Tutorial : MonoBehaviour {
 
     public int TutorialLevel = 0;    //Numero de nivel del tutorial
     private bool active = false;
+    private GameObject player;
+    private GameObject tutorial;
+    private GameObject tutorialButton;
+    private GameObject hideInfoButton;
 
     private string tutorial1FirstStep = "";
     private string tutorial3FirstStep = "";

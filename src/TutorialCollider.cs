@@ -9,6 +9,9 @@ public partial class TutorialCollider : MonoBehaviour {
 /// </summary>
 public int tutorialStep;
 public int TutorialLevel = 1;
+private GameObject tutorial;
+private GameObject tutorialText;
+private GameObject tutorialImageJump;
 private string tutorial1SecondStep = string.Empty;
 private string tutorial2SecondStep = string.Empty;
 private string tutorial3SecondStep = string.Empty;

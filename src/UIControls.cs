@@ -25,6 +25,16 @@ private float livesMinutes = 10;
 private int lifesTimes = 0; 
 public AudioClip popupSound;
 public int newElementsUIShown;
+private GameObject goalText;
+private GameObject nextLevels;
+private GameObject info;
+private GameObject button;
+private GameObject newElementsUI;
+private GameObject overlayBackground;
+private GameObject input;
+private GameObject lifeCounter;
+private GameObject coinsText;
+private GameObject lifeCounterTime;
 	// Use this for initialization
 	void Start () {
   

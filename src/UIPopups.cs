@@ -37,6 +37,34 @@ public partial class UIPopups : MonoBehaviour {
 	private string fbOtherName = string.Empty;
 	private List<object> usersList = new List<object>();
 
+	public GameObject storedCheckpointPopup;
+	private GameObject pausePopup;
+	private GameObject checkpointPopup;
+	private GameObject noLifesPopup;
+	private GameObject victoryPopup;
+	private GameObject waitingPopup;
+	private GameObject disconnectPopup;
+	private GameObject lostPopup;
+	private GameObject facebookPopup;
+	private GameObject facebookDisconnectPopup;
+	private GameObject multiplayerPopup;
+	private GameObject friendsPopup;
+	private GameObject achievementPopup;
+	private GameObject japanPopup;
+	private GameObject englandPopup;
+	private GameObject lastPopup;
+	private GameObject tutorialPopup;
+	private GameObject trophyPopup;
+	private GameObject overlayBackground;
+	private GameObject player;
+	private GameObject coinsText;
+	private GameObject randomButton;
+	private GameObject loading;
+	private GameObject loadingFB;
+	private GameObject usersScrollList;
+	private GameObject friendsCell;
+	private GameObject selectedPopup;
+
 	private void translatePopups() {
 		Translation.Translator translator = TranslationEngine.Instance.Trans;
 		if(pausePopup != null) {

@@ -14,6 +14,7 @@ namespace CompleteProject{
         public static string kProductIDCoins3 = "coins7000";
 
         private static Purchaser Instance;
+        private GameObject IAPDelegate;
 
         void Awake()
         {

@@ -27,6 +27,9 @@ namespace ZenvoFen
         /// </summary>
         List<InviteItemData> listInvites = new List<InviteItemData>();
 
+        GameObject inviteParent;
+        GameObject loadingBar;
+
         private string getInvitableFriendsString = "me/invitable_friends?limit=150";
 
         /// <summary>

@@ -17,6 +17,9 @@ namespace ZenvoFen
         /// </summary>
         List<LeaderItemData> listLeaderboard = new List<LeaderItemData>();
 
+        GameObject leaderParent;
+        GameObject loadingBar;
+
         private string getLeaderboardString = "app/scores";
 
         void OnEnable()

@@ -1,0 +1,294 @@
+// Stand-in for Unity's networking (UNET, UnityEngine.Networking): a plain replacement written from the
+// calls in src/, not the library. One process plays the local player: [Command] and [ClientRpc]
+// methods simply run in place, StartHost/StartClient spawn the manager's player prefab as the local
+// player, NetworkServer.Spawn keeps the object and NetworkServer.Destroy destroys it.
+// Host side: NetworkManager.AddRemotePlayer() spawns the rival's player (not local);
+// NetworkManager.RivalLeaves() destroys it and raises the Disconnect handler the scripts registered
+// (the server's when this side hosts, the client's otherwise). The matchmaker is in Match.cs.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Networking.Match;
+
+namespace UnityEngine.Networking
+{
+    [AttributeUsage(AttributeTargets.Method)]
+    public class CommandAttribute : Attribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Method)]
+    public class ClientRpcAttribute : Attribute
+    {
+    }
+
+    public class MsgType
+    {
+        public const short Disconnect = 1;
+        public const short Error = 2;
+    }
+
+    public class NetworkMessage
+    {
+        public short msgType;
+    }
+
+    public delegate void NetworkMessageDelegate(NetworkMessage netMsg);
+
+    public class NetworkBehaviour : MonoBehaviour
+    {
+        public bool isLocalPlayer { get; internal set; }
+
+        public virtual void OnStartLocalPlayer()
+        {
+        }
+
+        public virtual void PreStartClient()
+        {
+        }
+    }
+
+    public class NetworkAnimator : NetworkBehaviour
+    {
+        public void SetParameterAutoSend(int index, bool value)
+        {
+        }
+    }
+
+    public class NetworkClient
+    {
+        internal readonly Dictionary<short, NetworkMessageDelegate> handlers = new Dictionary<short, NetworkMessageDelegate>();
+
+        public void RegisterHandler(short msgType, NetworkMessageDelegate handler)
+        {
+            handlers[msgType] = handler;
+        }
+
+        internal static void Raise(Dictionary<short, NetworkMessageDelegate> handlers, short msgType)
+        {
+            if (handlers.TryGetValue(msgType, out NetworkMessageDelegate handler))
+            {
+                handler(new NetworkMessage { msgType = msgType });
+            }
+        }
+    }
+
+    public static class NetworkServer
+    {
+        internal static bool active;
+        internal static readonly Dictionary<short, NetworkMessageDelegate> handlers = new Dictionary<short, NetworkMessageDelegate>();
+        // Host side: the objects spawned on the server.
+        public static readonly List<GameObject> Spawned = new List<GameObject>();
+
+        static NetworkServer()
+        {
+            Host.Resetting += () =>
+            {
+                active = false;
+                handlers.Clear();
+                Spawned.Clear();
+            };
+        }
+
+        public static bool Listen(MatchInfo matchInfo, int listenPort)
+        {
+            active = true;
+            return true;
+        }
+
+        public static void RegisterHandler(short msgType, NetworkMessageDelegate handler)
+        {
+            handlers[msgType] = handler;
+        }
+
+        public static void Spawn(GameObject obj)
+        {
+            Spawned.Add(obj);
+        }
+
+        public static void Destroy(GameObject obj)
+        {
+            Spawned.Remove(obj);
+            if (obj != null)
+            {
+                Object.Destroy(obj);
+            }
+        }
+    }
+
+    public class NetworkManager : MonoBehaviour
+    {
+        public static NetworkManager singleton;
+        public GameObject playerPrefab;
+        public NetworkMatch matchMaker;
+        public string matchName = "default";
+        public string matchHost = "mm.unet.unity3d.com";
+        public int matchPort = 443;
+        internal NetworkClient client;
+        internal MatchInfo match;
+        internal bool hosting;
+        internal readonly List<GameObject> remotePlayers = new List<GameObject>();
+
+        static NetworkManager()
+        {
+            Host.Resetting += () => singleton = null;
+        }
+
+        void Awake()
+        {
+            singleton = this;
+        }
+
+        public NetworkClient StartHost()
+        {
+            return StartHost(null);
+        }
+
+        public NetworkClient StartHost(MatchInfo info)
+        {
+            NetworkServer.active = true;
+            hosting = true;
+            return Connect(info, "host");
+        }
+
+        public NetworkClient StartClient()
+        {
+            return StartClient(null);
+        }
+
+        public NetworkClient StartClient(MatchInfo info)
+        {
+            hosting = false;
+            return Connect(info, "client");
+        }
+
+        NetworkClient Connect(MatchInfo info, string role)
+        {
+            match = info;
+            client = new NetworkClient();
+            Debug.Log("NetworkManager: started as " + role + (info != null ? " of " + info : ""));
+            SpawnPlayer(true);
+            return client;
+        }
+
+        GameObject SpawnPlayer(bool local)
+        {
+            if (playerPrefab == null)
+            {
+                Debug.LogError("NetworkManager: no player prefab");
+                return null;
+            }
+            GameObject player = Instantiate(playerPrefab);
+            NetworkBehaviour[] behaviours = player.transform.GetComponents<NetworkBehaviour>();
+            foreach (NetworkBehaviour b in behaviours)
+            {
+                b.isLocalPlayer = local;
+            }
+            foreach (NetworkBehaviour b in behaviours)
+            {
+                b.PreStartClient();
+            }
+            if (local)
+            {
+                foreach (NetworkBehaviour b in behaviours)
+                {
+                    b.OnStartLocalPlayer();
+                }
+            }
+            return player;
+        }
+
+        public void StartMatchMaker()
+        {
+            matchMaker = new NetworkMatch();
+        }
+
+        public void StopMatchMaker()
+        {
+            matchMaker = null;
+        }
+
+        public void SetMatchHost(string newHost, int port, bool https)
+        {
+            matchHost = newHost;
+            matchPort = port;
+        }
+
+        public void StopHost()
+        {
+            StopServer();
+            StopClient();
+        }
+
+        public void StopServer()
+        {
+            NetworkServer.active = false;
+            hosting = false;
+        }
+
+        public void StopClient()
+        {
+            client = null;
+        }
+
+        // Host side: the rival's player joins the running scene (not the local player). When this
+        // side hosts a match, the rival takes its second place.
+        public static GameObject AddRemotePlayer()
+        {
+            NetworkManager m = singleton;
+            if (m == null)
+            {
+                Debug.LogError("NetworkManager: no manager in the scene");
+                return null;
+            }
+            if (m.hosting && m.match != null)
+            {
+                Matchmaker.Join(m.match.networkId);
+            }
+            GameObject player = m.SpawnPlayer(false);
+            if (player != null)
+            {
+                m.remotePlayers.Add(player);
+                Debug.Log("NetworkManager: the rival joined");
+            }
+            return player;
+        }
+
+        // Host side: the rival leaves: its player goes and the registered Disconnect handler runs.
+        public static void RivalLeaves()
+        {
+            NetworkManager m = singleton;
+            if (m == null)
+            {
+                return;
+            }
+            foreach (GameObject player in m.remotePlayers)
+            {
+                if (player != null)
+                {
+                    Destroy(player);
+                }
+            }
+            m.remotePlayers.Clear();
+            Debug.Log("NetworkManager: the rival left");
+            if (m.match != null)
+            {
+                if (m.hosting)
+                {
+                    Matchmaker.Leave(m.match.networkId);
+                }
+                else
+                {
+                    Matchmaker.Close(m.match.networkId);
+                }
+            }
+            if (m.hosting)
+            {
+                NetworkClient.Raise(NetworkServer.handlers, MsgType.Disconnect);
+            }
+            else if (m.client != null)
+            {
+                NetworkClient.Raise(m.client.handlers, MsgType.Disconnect);
+            }
+        }
+    }
+}

@@ -1,0 +1,238 @@
+// Stand-in for Unity IAP (a billing service): a plain replacement written from the calls in src/.
+// UnityPurchasing.Initialize answers at once with the products the builder added (or with
+// OnInitializeFailed when a test set StoreStandIn.Unreachable). It answers unpaid: InitiatePurchase
+// ends in OnPurchaseFailed(product, UserCancelled), unless a test's own call set
+// StoreStandIn.AcceptPaymentForTests, and then ProcessPurchase runs. Nothing in the example or src
+// sets either switch. A controller the game kept from an earlier Initialize (a static in Purchaser)
+// reads the switches at each call: while Unreachable its product list is null and purchases fail. Prices are plain texts the host may set per product id (StoreStandIn.Prices).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.Purchasing
+{
+    public static class StoreStandIn
+    {
+        public static bool AcceptPaymentForTests;
+        public static bool Unreachable;
+        public static readonly Dictionary<string, string> Prices = new Dictionary<string, string>();
+        public const string DefaultPrice = "$0.99";
+        // Ids of the purchases that went through ProcessPurchase, and of those that failed.
+        public static readonly List<string> Processed = new List<string>();
+        public static readonly List<string> Failed = new List<string>();
+
+        static StoreStandIn()
+        {
+            Host.Resetting += () =>
+            {
+                AcceptPaymentForTests = false;
+                Unreachable = false;
+                Prices.Clear();
+                Processed.Clear();
+                Failed.Clear();
+            };
+        }
+    }
+
+    public enum ProductType
+    {
+        Consumable
+    }
+
+    public enum PurchaseProcessingResult
+    {
+        Complete,
+        Pending
+    }
+
+    public enum PurchaseFailureReason
+    {
+        PurchasingUnavailable,
+        UserCancelled
+    }
+
+    public enum InitializationFailureReason
+    {
+        PurchasingUnavailable
+    }
+
+    public interface IStoreListener
+    {
+        void OnInitializeFailed(InitializationFailureReason error);
+        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+        void OnPurchaseFailed(Product i, PurchaseFailureReason p);
+        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+    }
+
+    public interface IStoreController
+    {
+        ProductCollection products { get; }
+        void InitiatePurchase(Product product);
+    }
+
+    public interface IStoreExtension
+    {
+    }
+
+    public interface IExtensionProvider
+    {
+        T GetExtension<T>() where T : IStoreExtension;
+    }
+
+    public interface IAppleExtensions : IStoreExtension
+    {
+        void RestoreTransactions(Action<bool> callback);
+    }
+
+    public class ProductDefinition
+    {
+        public string id { get; }
+        public string storeSpecificId { get; }
+
+        internal ProductDefinition(string id)
+        {
+            this.id = id;
+            storeSpecificId = id;
+        }
+    }
+
+    public class ProductMetadata
+    {
+        public string localizedPriceString { get; }
+
+        internal ProductMetadata(string price)
+        {
+            localizedPriceString = price;
+        }
+    }
+
+    public class Product
+    {
+        public ProductDefinition definition { get; }
+        public ProductMetadata metadata { get; }
+        public bool availableToPurchase { get; }
+
+        internal Product(ProductDefinition definition, string price)
+        {
+            this.definition = definition;
+            metadata = new ProductMetadata(price);
+            availableToPurchase = true;
+        }
+    }
+
+    public class ProductCollection
+    {
+        public Product[] all { get; }
+
+        internal ProductCollection(Product[] products)
+        {
+            all = products;
+        }
+
+        public Product WithID(string id)
+        {
+            return all.FirstOrDefault(p => p.definition.id == id);
+        }
+
+        public Product WithStoreSpecificID(string id)
+        {
+            return all.FirstOrDefault(p => p.definition.storeSpecificId == id);
+        }
+    }
+
+    public class PurchaseEventArgs
+    {
+        public Product purchasedProduct { get; }
+
+        internal PurchaseEventArgs(Product product)
+        {
+            purchasedProduct = product;
+        }
+    }
+
+    public class StandardPurchasingModule
+    {
+        public static StandardPurchasingModule Instance()
+        {
+            return new StandardPurchasingModule();
+        }
+    }
+
+    public class ConfigurationBuilder
+    {
+        internal readonly List<ProductDefinition> products = new List<ProductDefinition>();
+
+        public static ConfigurationBuilder Instance(StandardPurchasingModule module)
+        {
+            return new ConfigurationBuilder();
+        }
+
+        public ConfigurationBuilder AddProduct(string id, ProductType type)
+        {
+            products.Add(new ProductDefinition(id));
+            return this;
+        }
+    }
+
+    public static class UnityPurchasing
+    {
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+        {
+            if (StoreStandIn.Unreachable)
+            {
+                Debug.Log("Store: unreachable");
+                listener.OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable);
+                return;
+            }
+            Product[] products = builder.products.Select(d => new Product(d,
+                StoreStandIn.Prices.TryGetValue(d.id, out string price) ? price : StoreStandIn.DefaultPrice)).ToArray();
+            Store store = new Store { listener = listener, products = new ProductCollection(products) };
+            listener.OnInitialized(store, store);
+        }
+    }
+
+    class Store : IStoreController, IExtensionProvider, IAppleExtensions
+    {
+        internal IStoreListener listener;
+
+        ProductCollection collection;
+
+        // An unreachable store has no product list, also for a controller kept from before.
+        public ProductCollection products
+        {
+            get { return StoreStandIn.Unreachable ? null : collection; }
+            internal set { collection = value; }
+        }
+
+        public void InitiatePurchase(Product product)
+        {
+            if (StoreStandIn.Unreachable)
+            {
+                Debug.Log("Store: unreachable");
+                listener.OnPurchaseFailed(product, PurchaseFailureReason.PurchasingUnavailable);
+            }
+            else if (StoreStandIn.AcceptPaymentForTests)
+            {
+                Debug.Log("Store: payment accepted for " + product.definition.id);
+                StoreStandIn.Processed.Add(product.definition.id);
+                listener.ProcessPurchase(new PurchaseEventArgs(product));
+            }
+            else
+            {
+                Debug.Log("Store: no payment for " + product.definition.id);
+                StoreStandIn.Failed.Add(product.definition.id);
+                listener.OnPurchaseFailed(product, PurchaseFailureReason.UserCancelled);
+            }
+        }
+
+        public T GetExtension<T>() where T : IStoreExtension
+        {
+            return this is T ext ? ext : default(T);
+        }
+
+        public void RestoreTransactions(Action<bool> callback)
+        {
+            callback?.Invoke(true);
+        }
+    }
+}
