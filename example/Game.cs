@@ -110,6 +110,13 @@ namespace Example
                 case "scores":
                     scores.Set(a[1], int.Parse(a[2]));
                     break;
+                case "drag":
+                    if (!Drag(Find(a[1]), float.Parse(a[2], CultureInfo.InvariantCulture)))
+                    {
+                        return "cannot drag " + a[1] + "\n";
+                    }
+                    Host.Frame();
+                    break;
                 case "show":
                     shown.Clear();
                     break;
@@ -140,6 +147,19 @@ namespace Example
             }
         }
 
+        // drag VIEW DX: a finger drags a scroll view: its content (first child) moves by DX and the
+        // view's drag listeners run (a button on the view stands for its drag events).
+        static bool Drag(GameObject view, float dx)
+        {
+            RectTransform content = view.transform.childCount > 0 ? view.transform.GetChild(0) as RectTransform : null;
+            if (content == null || !view.activeInHierarchy)
+            {
+                return false;
+            }
+            content.anchoredPosition = new Vector2(content.anchoredPosition.x + dx, content.anchoredPosition.y);
+            return Host.Click(view);
+        }
+
         // prefs: the saved values of the game; prefs KEY: one; prefs KEY VALUE: edits the saved
         // file as someone outside the game would.
         static string Prefs(string[] a)
@@ -165,12 +185,17 @@ namespace Example
         }
 
         // rival open NAME PASSWORD LEVEL: the rival's device opens a match; rival: it joins this
-        // match; rival leave: it goes.
+        // match; rival send COMMAND [ARGS]: its player sends a command; rival leave: it goes.
         static void Rival(string[] a)
         {
             if (a.Length > 1 && a[1] == "open")
             {
                 Matchmaker.OpenRivalMatch(a[2], a[3], int.Parse(a[4]));
+            }
+            else if (a.Length > 2 && a[1] == "send")
+            {
+                NetworkManager.RivalCommand(a[2], a.Skip(3).ToArray());
+                Host.Frame();
             }
             else if (a.Length > 1 && a[1] == "leave")
             {

@@ -172,8 +172,6 @@ public partial class Shop : MonoBehaviour {
 			LeanTween.alpha(previousButton.GetComponent<RectTransform>(),1f,0.05f).setUseEstimatedTime(true);
 
 			// The panel moves by one page width per step: IAPPos 1 puts it at x = -1130.
-			// showLessIAP uses 1120 per step, so the same position lands on a different x
-			// depending on direction.
 			LeanTween.move(IAPPPanel.GetComponent<RectTransform>(), new Vector3((-1130*IAPPos),0f,0f), 0.5f).setEaseOutBack().setUseEstimatedTime(true);
 
 
@@ -217,7 +215,7 @@ public partial class Shop : MonoBehaviour {
 				LeanTween.alpha(previousButton.GetComponent<RectTransform>(),0.25f,0.5f).setUseEstimatedTime(true);
 			}
 			LeanTween.alpha(nextButton.GetComponent<RectTransform>(),1f,0.05f).setUseEstimatedTime(true);
-			LeanTween.move(IAPPPanel.GetComponent<RectTransform>(), new Vector3((-1120*IAPPos),0f,0f), 0.5f).setEaseOutBack().setUseEstimatedTime(true);
+			LeanTween.move(IAPPPanel.GetComponent<RectTransform>(), new Vector3((-1130*IAPPos),0f,0f), 0.5f).setEaseOutBack().setUseEstimatedTime(true);
 
 			if (IAPPos == 0) {
 				LeanTween.alpha (IAPPPanel.transform.GetChild (8).GetComponent<RectTransform>(), 0f, 0.5f).setEaseOutBack().setUseEstimatedTime(true);

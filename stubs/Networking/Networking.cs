@@ -4,9 +4,12 @@
 // player, NetworkServer.Spawn keeps the object and NetworkServer.Destroy destroys it.
 // Host side: NetworkManager.AddRemotePlayer() spawns the rival's player (not local);
 // NetworkManager.RivalLeaves() destroys it and raises the Disconnect handler the scripts registered
-// (the server's when this side hosts, the client's otherwise). The matchmaker is in Match.cs.
+// (the server's when this side hosts, the client's otherwise); NetworkManager.RivalCommand(name,
+// args) runs a [Command] the rival's device sends, on the rival's player. The matchmaker is in Match.cs.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
 using UnityEngine.Networking.Match;
 
 namespace UnityEngine.Networking
@@ -251,6 +254,48 @@ namespace UnityEngine.Networking
                 Debug.Log("NetworkManager: the rival joined");
             }
             return player;
+        }
+
+        // Host side: the rival's device sends one of its player's [Command]s (the rival's player
+        // here runs it in place, with its [ClientRpc]s); text arguments take the parameters' types.
+        public static void RivalCommand(string method, params string[] args)
+        {
+            NetworkManager m = singleton;
+            GameObject player = m == null ? null : m.remotePlayers.Find(p => p != null);
+            MethodInfo command = null;
+            NetworkBehaviour target = null;
+            foreach (NetworkBehaviour b in player != null ? player.GetComponents<NetworkBehaviour>() : new NetworkBehaviour[0])
+            {
+                MethodInfo mi = b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (mi != null && mi.GetCustomAttribute<CommandAttribute>() != null && mi.GetParameters().Length == args.Length)
+                {
+                    command = mi;
+                    target = b;
+                }
+            }
+            if (command == null)
+            {
+                Debug.LogError(player == null ? "NetworkManager: no rival in the match" : "NetworkManager: the rival's player has no command " + method + " taking " + args.Length);
+                return;
+            }
+            ParameterInfo[] ps = command.GetParameters();
+            object[] values = new object[args.Length];
+            for (int i = 0; i < args.Length; i++)
+            {
+                values[i] = Convert.ChangeType(args[i], ps[i].ParameterType, CultureInfo.InvariantCulture);
+            }
+            Debug.Log("NetworkManager: the rival sent " + method);
+            Engine.HostCall(() =>
+            {
+                try
+                {
+                    command.Invoke(target, values);
+                }
+                catch (TargetInvocationException e)
+                {
+                    Engine.Report(e.InnerException);
+                }
+            });
         }
 
         // Host side: the rival leaves: its player goes and the registered Disconnect handler runs.

@@ -1,10 +1,10 @@
 // Stand-in for Unity IAP (a billing service): a plain replacement written from the calls in src/.
 // UnityPurchasing.Initialize answers at once with the products the builder added (or with
 // OnInitializeFailed when a test set StoreStandIn.Unreachable). It answers unpaid: InitiatePurchase
-// ends in OnPurchaseFailed(product, UserCancelled), unless a test's own call set
+// ends in OnPurchaseFailed(product, PaymentDeclined), unless a test's own call set
 // StoreStandIn.AcceptPaymentForTests, and then ProcessPurchase runs. Nothing in the example or src
 // sets either switch. A controller the game kept from an earlier Initialize (a static in Purchaser)
-// reads the switches at each call: while Unreachable its product list is null and purchases fail. Prices are plain texts the host may set per product id (StoreStandIn.Prices).
+// reads the switches at each call: while Unreachable its product list is null and purchases fail. Prices are plain texts the host may set per product id (StoreStandIn.Prices), read at each call too.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -48,6 +48,7 @@ namespace UnityEngine.Purchasing
     public enum PurchaseFailureReason
     {
         PurchasingUnavailable,
+        PaymentDeclined,
         UserCancelled
     }
 
@@ -98,11 +99,16 @@ namespace UnityEngine.Purchasing
 
     public class ProductMetadata
     {
-        public string localizedPriceString { get; }
+        readonly string id;
 
-        internal ProductMetadata(string price)
+        public string localizedPriceString
         {
-            localizedPriceString = price;
+            get { return StoreStandIn.Prices.TryGetValue(id, out string price) ? price : StoreStandIn.DefaultPrice; }
+        }
+
+        internal ProductMetadata(string id)
+        {
+            this.id = id;
         }
     }
 
@@ -112,10 +118,10 @@ namespace UnityEngine.Purchasing
         public ProductMetadata metadata { get; }
         public bool availableToPurchase { get; }
 
-        internal Product(ProductDefinition definition, string price)
+        internal Product(ProductDefinition definition)
         {
             this.definition = definition;
-            metadata = new ProductMetadata(price);
+            metadata = new ProductMetadata(definition.id);
             availableToPurchase = true;
         }
     }
@@ -184,8 +190,7 @@ namespace UnityEngine.Purchasing
                 listener.OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable);
                 return;
             }
-            Product[] products = builder.products.Select(d => new Product(d,
-                StoreStandIn.Prices.TryGetValue(d.id, out string price) ? price : StoreStandIn.DefaultPrice)).ToArray();
+            Product[] products = builder.products.Select(d => new Product(d)).ToArray();
             Store store = new Store { listener = listener, products = new ProductCollection(products) };
             listener.OnInitialized(store, store);
         }
@@ -221,7 +226,7 @@ namespace UnityEngine.Purchasing
             {
                 Debug.Log("Store: no payment for " + product.definition.id);
                 StoreStandIn.Failed.Add(product.definition.id);
-                listener.OnPurchaseFailed(product, PurchaseFailureReason.UserCancelled);
+                listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
             }
         }
 

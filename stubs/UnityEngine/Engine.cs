@@ -270,9 +270,9 @@ namespace UnityEngine
                 deferred.Add(g);
                 return;
             }
+            // Deactivating stops the object's coroutines; its pending Invokes still run, as in Unity.
             if (!g.activeInHierarchy)
             {
-                invokes.RemoveAll(i => ReferenceEquals(i.target.gameObject, g));
                 foreach (Coroutine c in coroutines.Where(c => ReferenceEquals(c.owner.gameObject, g)))
                 {
                     c.done = true;
@@ -448,7 +448,7 @@ namespace UnityEngine
         {
             foreach (Invocation i in invokes.Where(i => i.due <= time + 1e-5).OrderBy(i => i.due).ToList())
             {
-                if (!invokes.Remove(i) || i.target.destroyed || !InScene(i.target.gameObject) || !i.target.gameObject.activeInHierarchy)
+                if (!invokes.Remove(i) || i.target.destroyed || !InScene(i.target.gameObject))
                 {
                     continue;
                 }
