@@ -24,6 +24,7 @@ namespace Example
         static ScoreServer scores;
         static readonly Dictionary<Text, string> shown = new Dictionary<Text, string>();
         static string shownScene;
+        static string heardMusic;
 
         public static ScoreServer Scores
         {
@@ -43,6 +44,7 @@ namespace Example
             FacebookGraph.Clear();
             shown.Clear();
             shownScene = null;
+            heardMusic = null;
             Scenes.Register();
         }
 
@@ -90,6 +92,12 @@ namespace Example
                     Host.SetSprite(Find(a[1]), a[2]);
                     Host.Frame();
                     break;
+                case "move":
+                    // move OBJECT X Y: the host's physics puts the object there (a fall, a climb).
+                    Transform moved = Find(a[1]).transform;
+                    moved.position = new Vector3(float.Parse(a[2], CultureInfo.InvariantCulture), float.Parse(a[3], CultureInfo.InvariantCulture), moved.position.z);
+                    Host.Frame();
+                    break;
                 case "type":
                     Find(a[1]).GetComponent<InputField>().text = a.Length > 2 ? string.Join(" ", a.Skip(2)) : string.Empty;
                     break;
@@ -119,6 +127,7 @@ namespace Example
                     break;
                 case "show":
                     shown.Clear();
+                    heardMusic = null;
                     break;
                 default:
                     return "unknown command: " + a[0] + "\n";
@@ -164,15 +173,15 @@ namespace Example
         // file as someone outside the game would.
         static string Prefs(string[] a)
         {
-            if (a.Length == 3)
+            if (a.Length >= 3)
             {
-                if (int.TryParse(a[2], out int n))
+                if (a.Length == 3 && int.TryParse(a[2], out int n))
                 {
                     PlayerPrefs.SetInt(a[1], n);
                 }
                 else
                 {
-                    PlayerPrefs.SetString(a[1], a[2]);
+                    PlayerPrefs.SetString(a[1], string.Join(" ", a.Skip(2)));
                 }
                 PlayerPrefs.Save();
             }
@@ -209,7 +218,7 @@ namespace Example
             }
         }
 
-        // The active scene, the popups on screen, the texts that changed and the errors.
+        // The active scene, the popups on screen, the texts that changed, the music and the errors.
         public static string Report()
         {
             StringBuilder s = new StringBuilder();
@@ -227,11 +236,25 @@ namespace Example
             }
             foreach (Text t in Host.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Text>()))
             {
+                if (t.color.a <= 0f)
+                {
+                    // A text faded out is not seen; it is told again when it shows.
+                    shown.Remove(t);
+                    continue;
+                }
                 if (t.enabled && !string.IsNullOrEmpty(t.text) && (!shown.TryGetValue(t, out string old) || old != t.text))
                 {
                     s.Append("  ").Append(Named(t.gameObject)).Append(": ").Append(t.text.Replace("\n", " ")).Append('\n');
                 }
                 shown[t] = t.text;
+            }
+            // The music objects playing and their volumes, when they change.
+            string music = string.Join(", ", GameObject.FindGameObjectsWithTag("Music").Select(g => g.GetComponent<AudioSource>())
+                .Where(a => a != null && a.isPlaying).Select(a => a.name + " (volume " + a.volume.ToString(CultureInfo.InvariantCulture) + ")"));
+            if (music != heardMusic)
+            {
+                s.Append("music: ").Append(music == string.Empty ? "none" : music).Append('\n');
+                heardMusic = music;
             }
             foreach (string e in Host.Errors)
             {

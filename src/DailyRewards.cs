@@ -49,10 +49,11 @@ public partial class DailyRewards : MonoBehaviour
         totalConsecutiveDays = PlayerPrefs.GetInt("rewardsConsecutiveDays", 0);
 
         //Verificação se o valor de acessos é maior que 5 e se for reseta o contador e armazena variaveis que indicam se os prêmios foram coletados como "0"
-        if (totalConsecutiveDays > 5)
+        if (totalConsecutiveDays > 5 || totalConsecutiveDays == 1)
         {
             // Example: after day 5, the next Start gives 6, which wraps to day 1 and clears all
-            // five claim flags.
+            // five claim flags. A streak restarted after a gap (Map.CheckRewards) also starts at
+            // day 1 and clears them, so that day's reward can be taken again.
             totalConsecutiveDays = 1;
             PlayerPrefs.SetInt("rewardsConsecutiveDays", 1);
             PlayerPrefs.SetInt("rewardsClaimed1", 0);

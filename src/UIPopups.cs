@@ -474,7 +474,8 @@ public partial class UIPopups : MonoBehaviour {
 				oldTicks = (DateTime.Now.AddHours(2).AddMinutes(2)).Ticks;
 			}
 
-			if((new TimeSpan(oldTicks - DateTime.Now.Ticks).TotalHours) >= 2) {
+			// Hours since the last video (the fallback, ahead of now, stands for never watched).
+			if((new TimeSpan(Math.Abs(oldTicks - DateTime.Now.Ticks)).TotalHours) >= 2) {
 				if(noLifesPopup.transform.Find("WatchVideo") != null) {
 					noLifesPopup.transform.Find("WatchVideo").GetComponent<RectTransform>().anchoredPosition = new Vector2(-382, noLifesPopup.transform.Find("WatchVideo").GetComponent<RectTransform>().anchoredPosition.y);
 					noLifesPopup.transform.GetChild(noLifesPopup.transform.childCount - 1).GetComponent<RectTransform>().anchoredPosition = new Vector2(240, noLifesPopup.transform.GetChild(noLifesPopup.transform.childCount - 1).GetComponent<RectTransform>().anchoredPosition.y);

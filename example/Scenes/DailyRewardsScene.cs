@@ -23,7 +23,7 @@ namespace Example
                 rewards[day - 1].transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
                 checks.Add(B.Image("Check", rewards[day - 1], false));
             }
-            GameObject close = B.Button("Close", popup, daily.Close, "X");
+            GameObject close = B.Button("Close", popup, daily.Close);
             GameObject take = B.Button("Take", popup, daily.takeReward, "TAKE");
             daily.Set("checks", checks).Set("rewards", rewards).Set("closeButton", close).Set("dailyText", text)
                 .Set("settingsPopup", popup).Set("takeButton", take);

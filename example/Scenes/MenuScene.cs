@@ -10,11 +10,13 @@ namespace Example
 {
     public static class MenuScene
     {
-        // Node 0 is the tutorial; node i opens the level its golden-ball keys name (Map.Start).
-        public const int Nodes = 36;
-        public const float NodeSpacing = 240;
+        // 36 nodes, 240 canvas units apart. The runner's step takes 0.35 s a world unit (Map),
+        // and the stand-in has no canvas scale, so a step between neighbours takes about 84 s.
+        const int Nodes = 36;
+        const float NodeSpacing = 240;
 
-        public static string LevelOfNode(int i)
+        // Node 0 is the tutorial; node i opens the level its golden-ball keys name (Map.Start).
+        static string LevelOfNode(int i)
         {
             return i == 0 ? "Tutorial1" : "Level" + (i <= 15 ? i : i <= 30 ? i - 1 : i - 2);
         }
@@ -22,7 +24,7 @@ namespace Example
         public static void Build()
         {
             GameObject camera = B.Camera();
-            camera.GetComponent<Camera>().backgroundColor = new Color(79f / 255f, 206f / 255f, 163f / 255f);
+            camera.GetComponent<Camera>().backgroundColor = new Color(79f / 255f, 206f / 255f, 163f / 255f, 0);
             GameObject canvas = B.Canvas();
             Map map = canvas.Add<Map>();
             UIPopups popups = canvas.Add<UIPopups>();
@@ -44,8 +46,9 @@ namespace Example
                 comingSoonImages.Add(Host.MakeSprite("coming_soon_" + language));
             }
 
-            // The nodes sit 70 above the runner's origin, as the runner stands 70 above a node
-            // (Map.Start), so the runner's world position is the node's.
+            // Map puts the runner 70 units above a node and takes it as standing there when the
+            // world x match and y is within 5 (the canvas's scale shrinks the 70 in Unity). With
+            // no scale here, the nodes sit 70 above the runner's origin instead.
             GameObject holder = B.Ui("Levels", content).At(0, 70);
             GameObject[] levels = new GameObject[Nodes];
             for (int i = 0; i < Nodes; i++)
@@ -62,21 +65,21 @@ namespace Example
             GameObject overlay = B.Image("OverlayBackground", canvas, false);
 
             // The HUD.
-            B.Button("Back", canvas, map.GoToCover, "BACK").At(-860, 480);
+            B.Button("Back", canvas, map.GoToCover).At(-860, 480);
             GameObject lifes = B.Image("Lifes", canvas).At(-500, 480);
             GameObject lifesText = B.Text("LifesText", lifes);
             GameObject lifeCounterTime = B.Text("LifeCounterTime", lifes);
             B.Button("AddLives", lifes, controls.addLifeDeveloper);
             GameObject coins = B.Image("Coins", canvas).At(500, 480);
             GameObject coinsText = B.Text("CoinsText", coins);
-            B.Button("Facebook", canvas, map.LogFacebook, "FACEBOOK");
-            B.Button("Multiplayer", canvas, map.Multiplayer, "1 VS 1");
-            B.Button("Trophies", canvas, map.GoToTrophyRoom, "TROPHIES");
-            B.Button("Shop", canvas, controls.showShop, "SHOP");
-            B.Button("Help", canvas, map.showTutorial, "?");
-            B.Button("Brazil", canvas, () => map.teleportToLevel(1), "BRAZIL");
-            B.Button("Japan", canvas, () => map.teleportToLevel(17), "JAPAN");
-            B.Button("London", canvas, () => map.teleportToLevel(33), "LONDON");
+            B.Button("Facebook", canvas, map.LogFacebook);
+            B.Button("Multiplayer", canvas, map.Multiplayer);
+            B.Button("Trophies", canvas, map.GoToTrophyRoom);
+            B.Button("Shop", canvas, controls.showShop);
+            B.Button("Help", canvas, map.showTutorial);
+            B.Button("Brazil", canvas, () => map.teleportToLevel(1));
+            B.Button("Japan", canvas, () => map.teleportToLevel(17));
+            B.Button("London", canvas, () => map.teleportToLevel(33));
 
             // The first visit's intro; a tap on the panel shows the next text.
             GameObject intro = B.Button("IntroPanel", canvas, map.nextText, null, false);
@@ -85,7 +88,7 @@ namespace Example
             introBg.GetComponent<Image>().color = new Color(0, 0, 0, 0);
             introImage.GetComponent<Image>().color = new Color(1, 1, 1, 0);
             GameObject introText = B.Text("IntroText", intro);
-            GameObject skip = B.Button("SkipIntro", intro, map.SkipIntroManager, "SKIP");
+            GameObject skip = B.Button("SkipIntro", intro, map.SkipIntroManager);
 
             // The tutorial panel; its Skip closes it and restores the map's layering.
             GameObject tutorial = B.Ui("TutorialPanel", canvas, false);
@@ -96,35 +99,35 @@ namespace Example
 
             // The popups, parked off screen.
             GameObject facebookPopup = B.Popup("FacebookPopup", canvas);
-            B.Button("Connect", facebookPopup, map.connectFacebook, "CONNECT");
-            B.Button("Close", facebookPopup, popups.CancelFacebookPopup, "X");
+            B.Button("Connect", facebookPopup, map.connectFacebook);
+            B.Button("Close", facebookPopup, popups.CancelFacebookPopup);
             GameObject facebookDisconnectPopup = B.Popup("FacebookDisconnectPopup", canvas);
-            B.Button("Disconnect", facebookDisconnectPopup, map.disconnectFacebook, "DISCONNECT");
-            B.Button("Invite", facebookDisconnectPopup, map.inviteFacebook, "INVITE");
-            B.Button("Close", facebookDisconnectPopup, popups.CancelFacebookDisconnectPopup, "X");
+            B.Button("Disconnect", facebookDisconnectPopup, map.disconnectFacebook);
+            B.Button("Invite", facebookDisconnectPopup, map.inviteFacebook);
+            B.Button("Close", facebookDisconnectPopup, popups.CancelFacebookDisconnectPopup);
             GameObject multiplayerPopup = B.Popup("MultiplayerPopup", canvas);
-            GameObject random = B.Button("Random", multiplayerPopup, popups.lookForMatch, "RANDOM");
-            B.Button("Friends", multiplayerPopup, popups.getFBFriendsList, "FRIENDS");
-            B.Button("Close", multiplayerPopup, popups.CancelMultiplayerPopup, "X");
+            GameObject random = B.Button("Random", multiplayerPopup, popups.lookForMatch);
+            B.Button("Friends", multiplayerPopup, popups.getFBFriendsList);
+            B.Button("Close", multiplayerPopup, popups.CancelMultiplayerPopup);
             GameObject friendsPopup = B.Popup("FriendsPopup", canvas);
             GameObject users = B.Ui("Users", friendsPopup);
             GameObject loadingFB = B.Text("LoadingFB", friendsPopup, "", false);
-            B.Button("Close", friendsPopup, popups.CancelFriendsPopup, "X");
+            B.Button("Close", friendsPopup, popups.CancelFriendsPopup);
             GameObject achievementPopup = B.Popup("AchievementPopup", canvas);
             GameObject achievementText = B.Text("Title", achievementPopup);
-            B.Button("Close", achievementPopup, popups.CancelAchievement, "OK");
+            B.Button("Close", achievementPopup, popups.CancelAchievement);
             GameObject japanPopup = B.Popup("JapanPopup", canvas);
-            GameObject japanGo = B.Button("Continue", japanPopup, popups.animateJapanClouds, "OK");
+            GameObject japanGo = B.Button("Continue", japanPopup, popups.animateJapanClouds);
             japanGo.GetComponent<Button>().onClick.AddListener(popups.CancelJapanPopup);
             GameObject englandPopup = B.Popup("EnglandPopup", canvas);
-            B.Button("Close", englandPopup, popups.CancelEnglandPopup, "OK");
+            B.Button("Close", englandPopup, popups.CancelEnglandPopup);
             GameObject lastPopup = B.Popup("LastPopup", canvas);
-            B.Button("Close", lastPopup, popups.CancelLastPopup, "OK");
+            B.Button("Close", lastPopup, popups.CancelLastPopup);
             GameObject noLifesPopup = B.Popup("NoLifesPopup", canvas);
-            B.Button("WatchVideo", noLifesPopup, popups.WatchVideoToGetLives, "WATCH VIDEO");
-            B.Button("Close", noLifesPopup, popups.CancelNoLifesPopup, "X");
+            B.Button("WatchVideo", noLifesPopup, popups.WatchVideoToGetLives);
+            B.Button("Close", noLifesPopup, popups.CancelNoLifesPopup);
             GameObject storedPopup = B.Popup("StoredCheckpointPopup", canvas, "Text", "Text (1)");
-            B.Button("Close", storedPopup, popups.CancelStoredCheckpointPopup, "OK");
+            B.Button("Close", storedPopup, popups.CancelStoredCheckpointPopup);
 
             GameObject loading = B.Text("Loading", canvas, "", false);
             GameObject loadingPanel = B.Image("LoadingPanel", canvas, false);
@@ -170,7 +173,7 @@ namespace Example
         }
 
         // A level node: its button runs the runner there; child 0 the bubble (selected look) that
-        // opens the level, child 1 the number, children 2-4 the golden-ball markers.
+        // opens the level, child 1 the number, children 2-4 the golden-ball markers (drawn as a word).
         static GameObject Node(Map map, GameObject holder, int i)
         {
             GameObject node = B.Button("Node" + i, holder, () => map.runToLevel()).At(960 + NodeSpacing * i, 0);
@@ -187,7 +190,7 @@ namespace Example
             {
                 for (int ball = 0; ball < 3; ball++)
                 {
-                    B.Image("Ball" + ball, node, false).At(-40 + 40 * ball, -60);
+                    B.Text("Ball" + ball, node, "golden ball", false).At(-40 + 40 * ball, -60);
                 }
             }
             return node;

@@ -48,15 +48,13 @@ namespace Example
             B.Button("Continue", pause, popups.unpause, "CONTINUE");
             B.Button("ToMap (1)", pause, matchMaker.DisconnectFromNetwork, "MAP");
             GameObject disconnect = B.Popup("DisconnectPopup", canvas, "Text");
-            disconnect.transform.GetChild(0).GetComponent<Text>().text = "Your rival left the match";
             B.Button("DisconnectToMap", disconnect, matchMaker.DisconnectFromNetwork, "MAP");
             GameObject lost = B.Popup("LostPopup", canvas, "Text");
-            lost.transform.GetChild(0).GetComponent<Text>().text = "Your rival scored first";
             B.Button("LostToMap", lost, matchMaker.DisconnectFromNetwork, "MAP");
             GameObject victory = B.Popup("VictoryPopup", canvas, "Text (1)", "Text (2)");
-            victory.transform.GetChild(0).GetComponent<Text>().text = "You won: +1 life";
             B.Button("VictoryToMap", victory, matchMaker.DisconnectFromNetwork, "MAP");
             B.Button("WaitingCancel", waiting, matchMaker.DisconnectFromNetwork, "CANCEL");
+            B.Button("Pause", canvas, popups.pause, "II");
             popups.Set("waitingPopup", waiting)
                 .Set("pausePopup", pause)
                 .Set("disconnectPopup", disconnect)

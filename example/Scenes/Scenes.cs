@@ -15,6 +15,8 @@ namespace Example
             Host.RegisterScene("DailyRewards", DailyRewardsScene.Build);
             Host.RegisterScene("TrophyRoom", TrophyRoomScene.Build);
             Host.RegisterScene("Shop", ShopScene.Build);
+            // The rival hood a level's number box goes to: no script of this game lives there.
+            Host.RegisterScene("RivalHood", null);
             for (int n = 1; n <= LevelCount; n++)
             {
                 int level = n;

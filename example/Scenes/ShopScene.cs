@@ -48,11 +48,11 @@ namespace Example
                 }
                 products[i] = p;
             }
-            GameObject buy = B.Button("Buy", popup, shop.buyProduct, "BUY");
+            GameObject buy = B.Button("ShopBuy", popup, shop.buyProduct, "BUY");
             buy.GetComponent<Button>().interactable = false;
             buy.GetComponent<Image>().color = new Color(1f, 1f, 1f, 0.5f);
-            GameObject next = B.Button("Next", popup, shop.showMoreIAP, ">");
-            GameObject previous = B.Button("Previous", popup, shop.showLessIAP, "<");
+            GameObject next = B.Button("ShopNext", popup, shop.showMoreIAP, ">");
+            GameObject previous = B.Button("ShopPrevious", popup, shop.showLessIAP, "<");
             previous.GetComponent<Image>().color = new Color(1f, 1f, 1f, 0.25f);
 
             GameObject confirmBg = B.Image("ConfirmBg", canvas, false);
@@ -66,7 +66,7 @@ namespace Example
             B.Button("ErrorOk", errorPopup, shop.closeErrorPopup, "OK");
             GameObject restorePopup = B.Popup("RestorePopup", canvas);
             B.Button("RestoreOk", restorePopup, shop.closeRestorePopup, "OK");
-            GameObject loading = B.Image("LoadingPanel", canvas);
+            GameObject loading = B.Image("ShopLoading", canvas);
             B.Text("LoadingText", loading, "Loading...");
 
             shop.loadingPanel = loading;
