@@ -23,6 +23,8 @@ namespace Example
     {
         static ScoreServer scores;
         static readonly Dictionary<Text, string> shown = new Dictionary<Text, string>();
+        static readonly Dictionary<Animator, string> played = new Dictionary<Animator, string>();
+        static readonly Dictionary<GameObject, string> placed = new Dictionary<GameObject, string>();
         static string shownScene;
         static string heardMusic;
 
@@ -43,6 +45,8 @@ namespace Example
             }
             FacebookGraph.Clear();
             shown.Clear();
+            played.Clear();
+            placed.Clear();
             shownScene = null;
             heardMusic = null;
             Scenes.Register();
@@ -127,6 +131,8 @@ namespace Example
                     break;
                 case "show":
                     shown.Clear();
+                    played.Clear();
+                    placed.Clear();
                     heardMusic = null;
                     break;
                 default:
@@ -218,7 +224,8 @@ namespace Example
             }
         }
 
-        // The active scene, the popups on screen, the texts that changed, the music and the errors.
+        // The active scene, the popups on screen, the texts, animations and players' places that
+        // changed, the music and the errors.
         public static string Report()
         {
             StringBuilder s = new StringBuilder();
@@ -226,6 +233,8 @@ namespace Example
             if (scene != shownScene)
             {
                 shown.Clear();
+                played.Clear();
+                placed.Clear();
                 shownScene = scene;
             }
             s.Append("scene: ").Append(scene).Append('\n');
@@ -247,6 +256,30 @@ namespace Example
                     s.Append("  ").Append(Named(t.gameObject)).Append(": ").Append(t.text.Replace("\n", " ")).Append('\n');
                 }
                 shown[t] = t.text;
+            }
+            // The animations that changed (the runner running, jumping, the goal opening...).
+            List<string> moves = new List<string>();
+            foreach (Animator an in Host.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Animator>()))
+            {
+                if (an.CurrentState != null && (!played.TryGetValue(an, out string was) || was != an.CurrentState))
+                {
+                    moves.Add(Named(an.gameObject) + " " + an.CurrentState);
+                }
+                played[an] = an.CurrentState;
+            }
+            if (moves.Count > 0)
+            {
+                s.Append("animations: ").Append(string.Join(", ", moves)).Append('\n');
+            }
+            // Where the players are, when they moved.
+            foreach (GameObject p in GameObject.FindGameObjectsWithTag("Player"))
+            {
+                string at = p.transform.position.x.ToString("0.##", CultureInfo.InvariantCulture) + ", " + p.transform.position.y.ToString("0.##", CultureInfo.InvariantCulture);
+                if (!placed.TryGetValue(p, out string was) || was != at)
+                {
+                    s.Append(p.name).Append(" at ").Append(at).Append('\n');
+                }
+                placed[p] = at;
             }
             // The music objects playing and their volumes, when they change.
             string music = string.Join(", ", GameObject.FindGameObjectsWithTag("Music").Select(g => g.GetComponent<AudioSource>())

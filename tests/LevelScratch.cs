@@ -1,3 +1,5 @@
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
@@ -10,12 +12,19 @@ namespace Game.Tests
         [Fact]
         public void Debug()
         {
-            Saved(("lifes", 5), ("level1Tutorials", 2));
-            o.WriteLine(Run("load Level1", "wait 2.8", "click PlayButton", "trigger Player GoldenBall (1)"));
-            o.WriteLine(Obj("GoldenBall (1)").GetComponent<GoldenBall>().ballCounter.name + " " + Obj("GoldenBall (1)").GetComponent<GoldenBall>().ballCounter.transform.GetChild(0).gameObject.activeSelf);
-            foreach (var g in Host.SceneObjects()) if (g.name.StartsWith("Counter")) o.WriteLine(g.name + " " + g.activeSelf + " " + g.transform.parent?.name);
-            Run("load Level1", "wait 1.375");
-            o.WriteLine(Obj("Drone").transform.localPosition.ToString());
+            string[] lines = File.ReadAllLines("/work/main/example/scripts/level.txt");
+            int stop = System.Array.FindIndex(lines, l => l.StartsWith("move Player 20 0.5") ) ;
+            int n = 0;
+            for (int i = 0; i < lines.Length; i++)
+            {
+                if (lines[i].StartsWith("move Player 20 0.5")) { n++; if (n == 2) { stop = i; break; } }
+                try { Example.Game.Run(lines[i]); } catch (System.Exception e) { o.WriteLine(lines[i] + " " + e.Message); }
+            }
+            NewPlayer p = Obj("Player").GetComponent<NewPlayer>();
+            o.WriteLine(Example.Game.Run("move Player 20 0.5"));
+            o.WriteLine($"A active {p.active} dead {p.dead} inv {p.invincible} slow {p.slowTime} extra {p.extraLife} trig {Obj("AngryKid").GetComponent<Collider2D>().isTrigger} ts {Time.timeScale}");
+            o.WriteLine(Example.Game.Run("collide Player AngryKid"));
+            o.WriteLine($"active {p.active} dead {p.dead} inv {p.invincible} slow {p.slowTime} extra {p.extraLife} trig {Obj("AngryKid").GetComponent<Collider2D>().isTrigger} ts {Time.timeScale}");
         }
     }
 }

@@ -7,8 +7,15 @@ namespace Game.Tests
 {
     public class ShopTests : Play
     {
-        // Opens the shop as a player does: the map's shop button.
+        // Opens the shop as a player does: in a level, a power-up with no stock pauses the game
+        // and opens the shop over it.
         static void OpenShop()
+        {
+            Run("load Level1", "click InvincibleButton", "wait 1");
+        }
+
+        // The map's shop button.
+        static void OpenShopFromMap()
         {
             Run("load Menu", "click Shop", "wait 1");
         }
@@ -27,7 +34,7 @@ namespace Game.Tests
         public void OpenShowsCountsAndPagesLandOnTheSameXEitherWay()
         {
             Saved(("coins", 5000), ("lifes", 7), ("invincible", 2), ("slowTime", 1), ("extraLife", 3));
-            OpenShop();
+            OpenShopFromMap();
             Assert.True(OnScreen("ShopPopup"));
             Assert.Equal("5000", TextOf("ShopCoins"));
             Assert.Equal("7", TextOf("ShopLives"));
@@ -53,10 +60,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BuyingLivesWithCoinsConfirmsNamesPriceAndClosingRefreshesTheHud()
+        public void BuyingLivesWithCoinsConfirmsNamesPriceAndClosingRefreshesTheHudAndResumes()
         {
             Saved(("coins", 1500), ("lifes", 5));
             OpenShop();
+            Assert.Equal(0f, Time.timeScale);
+            Assert.True(OnScreen("ShopPopup"));
             Run("click ShopNext", "wait 0.6", "click Lives1", "click ShopBuy", "wait 0.7");
             Assert.True(OnScreen("BuyPopup"));
             Assert.Equal("10 lives x 1500 coins", TextOf("BuyText"));
@@ -72,29 +81,32 @@ namespace Game.Tests
 
             Run("click CloseShop");
             Assert.True(Host.FindAny("ShopCanvas") == null);
-            Assert.Equal("15", TextOf("LifesText"));
+            Assert.Equal("15", TextOf("LifeCounter"));
             Assert.Equal("00", TextOf("CoinsText"));
             Assert.Equal(1f, Time.timeScale);
         }
 
         // Each product is its own case in buyProduct and preMakePurchase: its label, what it adds,
-        // its price, and the counter it refreshes.
+        // its price, the shop's counter it refreshes and, on closing, the level's.
         [Theory]
-        [InlineData("Lives2", "30 lives x 4000 coins", "lifes", 30, 4000, "ShopLives", "30")]
-        [InlineData("Lives3", "50 lives x 7000 coins", "lifes", 50, 7000, "ShopLives", "50")]
-        [InlineData("PowerUp1", "Invincibility x 4000 coins", "invincible", 1, 4000, "PowerUp1/Count", "x1")]
-        [InlineData("PowerUp2", "Slow Time x 3000 coins", "slowTime", 1, 3000, "PowerUp2/Count", "x1")]
-        [InlineData("PowerUp3", "Extra Life x 3500 coins", "extraLife", 1, 3500, "PowerUp3/Count", "x1")]
-        public void EachProductAddsItsAmountAndTakesItsPrice(string product, string confirm, string key, int amount, int price, string label, string shown)
+        [InlineData("Lives2", "30 lives x 4000 coins", "lifes", 35, 4000, "ShopLives", "35", "LifeCounter", "35")]
+        [InlineData("Lives3", "50 lives x 7000 coins", "lifes", 55, 7000, "ShopLives", "55", "LifeCounter", "55")]
+        [InlineData("PowerUp1", "Invincibility x 4000 coins", "invincible", 1, 4000, "PowerUp1/Count", "x1", "InvincibleText", "1")]
+        [InlineData("PowerUp2", "Slow Time x 3000 coins", "slowTime", 1, 3000, "PowerUp2/Count", "x1", "SlowTimeText", "1")]
+        [InlineData("PowerUp3", "Extra Life x 3500 coins", "extraLife", 1, 3500, "PowerUp3/Count", "x1", "ExtraLifeText", "1")]
+        public void EachProductAddsItsAmountAndTakesItsPrice(string product, string confirm, string key, int value, int price,
+            string label, string shown, string hud, string hudShown)
         {
-            Saved(("coins", 8000));
+            Saved(("coins", 8000), ("lifes", 5));
             OpenShop();
             Run("click " + product, "click ShopBuy", "wait 0.7");
             Assert.Equal(confirm, TextOf("BuyText"));
             Run("click BuyYes", "wait 1.5");
-            Assert.Equal(amount, PlayerPrefs.GetInt(key));
+            Assert.Equal(value, PlayerPrefs.GetInt(key));
             Assert.Equal(8000 - price, PlayerPrefs.GetInt("coins"));
             Assert.Equal(shown, TextOf(label));
+            Run("click CloseShop");
+            Assert.Equal(hudShown, TextOf(hud));
         }
 
         [Fact]
