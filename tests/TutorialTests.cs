@@ -106,6 +106,8 @@ namespace Game.Tests
             Assert.False(Obj("TutorialButton").activeSelf);
             Assert.True(Obj("PlayButton").activeSelf);
             Assert.True(Vector3.Distance(new Vector3(6, 0.5f, 0), Obj("Player").transform.position) < 0.01f);
+            Run("click PlayButton");
+            Assert.True(Player.active);
         }
     }
 }

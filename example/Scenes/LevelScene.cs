@@ -13,7 +13,7 @@ namespace Example
         // What Layout built, for the scenes that add to it.
         public sealed class Level
         {
-            public GameObject Camera, Canvas, Player, Info, PlayButton, CheckpointVideo, LifeCounter, ManholeTrigger;
+            public GameObject Camera, Canvas, Player, Info, PlayButton, NewElements, CheckpointVideo, LifeCounter, ManholeTrigger;
             public UIControls Controls;
             public UIPopups Popups;
             public NewPlayer NewPlayer;
@@ -61,7 +61,8 @@ namespace Example
             return l;
         }
 
-        // Floors, walls, the platform, checkpoints, enemies and the goal.
+        // Floors, walls, the platform, checkpoints, enemies and the goal. The enemies' animated
+        // children are not named Sprite: slow time leaves only the runner's Sprite at full speed.
         static void World(Level l)
         {
             B.Go("Floor", null, "Floor").At(25, -0.5f).Box(80, 1);
@@ -105,6 +106,7 @@ namespace Example
             redJar.AddComponent<RedJar>();
             GameObject jarWoman = B.Go("JarWoman", null, "Enemy").At(24, 3).Box(0.6f, 1);
             B.Sprite("Woman", jarWoman, "jar_woman_1").Add<Animator>();
+            // Her collider rests at x -1.1 and slides to 0 on her frame 7, back on frame 1.
             GameObject jarCollider = B.Go("JarWomanCollider", jarWoman, "Enemy").At(-1.1f, -1).Box(0.5f, 0.5f);
             jarWoman.Add<JarWoman>().Set("redJar", redJar).Set("internalCollider", jarCollider);
 
@@ -155,10 +157,10 @@ namespace Example
             B.Button("GoRivalHood", c, l.Controls.goToRivalHood);
             l.Controls.Set("input", input);
 
-            GameObject newElements = B.Button("NewElements", c, l.Controls.hideNewElements, null, false);
-            B.Text("Text", B.Ui("Panel", newElements), "New things ahead in this level!");
+            l.NewElements = B.Button("NewElements", c, l.Controls.hideNewElements, null, false);
+            B.Text("Text", B.Ui("Panel", l.NewElements), "New things ahead in this level!");
             GameObject overlay = B.Image("OverlayBackground", c, false);
-            l.Controls.Set("newElementsUI", newElements).Set("overlayBackground", overlay);
+            l.Controls.Set("newElementsUI", l.NewElements).Set("overlayBackground", overlay);
             l.Popups.Set("overlayBackground", overlay);
 
             GameObject newEnemy = B.Ui("NewEnemy", c);
@@ -211,7 +213,9 @@ namespace Example
         }
 
         // The player, its children in the order NewPlayer indexes them, the power-up buttons it
-        // switches, the kick bar and the ball it kicks into the goal.
+        // switches, the kick bar and the ball it kicks into the goal. The scene puts the runner
+        // where the opening starts (8, 0.5); StartPlaying moves it to its first place (0, 0.5) and
+        // the camera pans there. The no-lives popup hides the runner's sprite (UIPopups.player).
         static void Player(Level l)
         {
             GameObject player = B.Go("Player", null, "Player").At(8, 0.5f).Box(0.5f, 1);

@@ -11,7 +11,8 @@ namespace Example
 {
     public static class TutorialScene
     {
-        // Steps (TutorialCollider.tutorialStep) and where each tutorial places them.
+        // Steps (TutorialCollider.tutorialStep) and where each tutorial places them: 1 and 2 end at
+        // step 2 (the tutorial popup), 3 at the goal after the kick hint (step 8).
         static readonly int[][] steps = { new[] { 1, 3, 2 }, new[] { 4, 3, 2 }, new[] { 6, 7, 8 } };
         static readonly float[][] stepX = { new[] { 3f, 9f, 46f }, new[] { 10f, 13f, 46f }, new[] { 5f, 8f, 46f } };
 
@@ -19,6 +20,10 @@ namespace Example
         {
             LevelScene.Level l = LevelScene.Layout(level);
             l.NewPlayer.tutorial = true;
+            // A tutorial has no new-elements panel.
+            l.Controls.Set("newElementsUI", null);
+            Object.Destroy(l.NewElements);
+            // Outside the Canvas: goToTutorial2/3 hide the Canvas, then close the mask.
             B.Sprite("VignetteMask", l.Camera, "vignette_mask").transform.localScale = new Vector3(0, 0, 1);
             Translation.Translator trans = TranslationEngine.Instance.Trans;
 
