@@ -16,14 +16,6 @@ namespace Game.Tests
         const string Stored = "Checkpoint saved! You will start from here next time.";
         const string Problems = "Something went wrong. Check your connection and try again later.";
 
-        // The commands, as Play.Run, and no script may fail on the way.
-        static new string Run(params string[] lines)
-        {
-            string seen = Play.Run(lines);
-            Assert.DoesNotContain("ERROR", seen);
-            return seen;
-        }
-
         static NewPlayer Player => Obj("Player").GetComponent<NewPlayer>();
 
         static Vector2 Velocity => Obj("Player").GetComponent<Rigidbody2D>().velocity;

@@ -42,6 +42,7 @@ namespace Game.Tests
             SafePlayerPrefs.Save();
         }
 
+        // The commands, one after the other; no script may fail on the way.
         protected static string Run(params string[] lines)
         {
             string all = string.Empty;
@@ -49,6 +50,7 @@ namespace Game.Tests
             {
                 all += Example.Game.Run(line);
             }
+            Assert.DoesNotContain("ERROR", all);
             return all;
         }
 

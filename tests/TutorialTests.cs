@@ -15,13 +15,6 @@ namespace Game.Tests
 
         static Vector2 Panel => Obj("Tutorial").GetComponent<RectTransform>().anchoredPosition;
 
-        static new string Run(params string[] lines)
-        {
-            string seen = Play.Run(lines);
-            Assert.DoesNotContain("ERROR", seen);
-            return seen;
-        }
-
         // Job 5: frozen until the first tap, the steps as the player passes them, the popup at the
         // end and on to the next tutorial.
         [Fact]
