@@ -175,8 +175,8 @@ namespace Example
             return Host.Click(view);
         }
 
-        // prefs: the saved values of the game; prefs KEY: one; prefs KEY VALUE: edits the saved
-        // file as someone outside the game would.
+        // prefs: the saved values of the game; prefs KEY: one (or that it is not set); prefs KEY
+        // VALUE: edits the saved file as someone outside the game would.
         static string Prefs(string[] a)
         {
             if (a.Length >= 3)
@@ -193,7 +193,7 @@ namespace Example
             }
             if (a.Length >= 2)
             {
-                return a[1] + " = " + PlayerPrefs.GetString(a[1], PlayerPrefs.GetInt(a[1]).ToString()) + "\n";
+                return a[1] + (PlayerPrefs.HasKey(a[1]) ? " = " + PlayerPrefs.GetString(a[1], PlayerPrefs.GetInt(a[1]).ToString()) : " is not set") + "\n";
             }
             string path = Path.Combine(Application.persistentDataPath, "prefs.txt");
             return File.Exists(path) ? File.ReadAllText(path) : "(no saved values)\n";

@@ -79,7 +79,7 @@ public partial class Checkpoints : MonoBehaviour
 
 	/// <summary>
 	/// Only a finished video stores progress and counts toward achievements; skipped and failed
-	/// results log an event and show the error popup.
+	/// results just log an event, and failed also shows the error popup.
 	/// </summary>
 	public void HandleShowResult (ShowResult result) {
 		switch (result)
@@ -138,9 +138,6 @@ public partial class Checkpoints : MonoBehaviour
 			Dictionary<string, object> eventValuesSkipped = new Dictionary<string, object>();
 			eventValuesSkipped.Add("user", SystemInfo.deviceUniqueIdentifier);
 			Analytics.CustomEvent(eventNameSkipped, eventValuesSkipped);
-
-			GameObject.Find("Canvas").GetComponent<UIPopups>().storedCheckpointPopup.transform.Find ("Text").GetComponent<Text> ().text = checkpointProblemsString;
-			GameObject.Find("Canvas").GetComponent<UIPopups>().animateStoredCheckpointPopup();
 			break;
 		case ShowResult.Failed:
 			Debug.LogError ("Video failed to show.");

@@ -809,8 +809,8 @@ public partial class Map : MonoBehaviour {
 
 			if (control == 1) {
 				// If a tap lands on the level the runner already stands on, the button on that
-				// node's child 0 is invoked instead of moving. Note that running stays true on
-				// this return.
+				// node's child 0 is invoked instead of moving, and running is cleared for the next
+				// tap.
 				if (player.transform.position.x == levels[currentLevel].transform.position.x) {
 					if (Mathf.Abs(player.transform.position.y - levels[currentLevel].transform.position.y) < 5.0f) {
 						print("NOW2");
@@ -819,6 +819,7 @@ public partial class Map : MonoBehaviour {
 						} else {
 							print("NOW3");
 						}
+						running = false;
 						return;
 					}
 				}

@@ -663,7 +663,7 @@ public class NetworkNewPlayer : NewPlayer
 
 	public override void Update() 
 	{
-		if (Input.GetKeyDown (KeyCode.Escape)) 
+		if (isLocalPlayer && Input.GetKeyDown (KeyCode.Escape)) 
 		{
 			if (Time.timeScale != 0) 
 			{

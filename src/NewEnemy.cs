@@ -2,18 +2,18 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The level's new-enemy info panel (the object named NewEnemy; the panel is its first child
-/// unless set). UIControls shows it once the new-elements panel has closed; it closes from its
+/// The level's new-enemy info panel (the object named NewEnemy; the panel is its first child).
+/// UIControls shows it once the new-elements panel has closed; it closes from its
 /// button (Hide) or by itself when the run starts.
 /// </summary>
 public class NewEnemy : MonoBehaviour {
 
-	public GameObject panel;
+	private GameObject panel;
 
 	private bool shown = false;
 
 	void Start () {
-		if (panel == null && transform.childCount > 0) {
+		if (transform.childCount > 0) {
 			panel = transform.GetChild (0).gameObject;
 		}
 	}
@@ -31,9 +31,6 @@ public class NewEnemy : MonoBehaviour {
 	}
 
 	public void ShowEnemyInfo () {
-		if (panel == null && transform.childCount > 0) {
-			panel = transform.GetChild (0).gameObject;
-		}
 		if (panel == null) {
 			return;
 		}

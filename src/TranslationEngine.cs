@@ -9,7 +9,7 @@ using Translation;
 /// language that ships no file or a word its file lacks.
 /// </summary>
 public class TranslationEngine {
-	public static readonly string[] KnownLanguages = { "en-US", "es-ES", "ca-ES", "ja-JP", "fr-FR", "ru-RU", "it-IT", "pt-BR", "de-DE", "zh-CN" };
+	private static readonly string[] KnownLanguages = { "en-US", "es-ES", "ca-ES", "ja-JP", "fr-FR", "ru-RU", "it-IT", "pt-BR", "de-DE", "zh-CN" };
 
 	private static TranslationEngine instance;
 
@@ -36,7 +36,7 @@ public class TranslationEngine {
 	/// The known language for a culture code: "es-ES" gives es-ES, "es-MX" gives es-ES, "sv-SE"
 	/// or "" gives en-US.
 	/// </summary>
-	public static string PickLanguage (string culture) {
+	private static string PickLanguage (string culture) {
 		culture = culture ?? string.Empty;
 		foreach (string known in KnownLanguages) {
 			if (string.Equals (known, culture, StringComparison.OrdinalIgnoreCase)) {

@@ -11,7 +11,7 @@ public class Vuvuzela : NetworkBehaviour {
 
 	public int id;
 	public int isHost = -1;
-	public bool taken;
+	private bool taken;
 
 	private float originalYPosition;
 	private bool hasOriginalPosition = false;

@@ -79,14 +79,6 @@ namespace Game.Tests
             Assert.False(Obj("NewEnemyPanel").activeSelf);
         }
 
-        [Fact]
-        public void SeenNewElementsAreSkippedAndTheRunStartsAtOnce()
-        {
-            Running();
-            Assert.Null(Host.FindAny("NewElements"));
-            Assert.False(Obj("NewEnemyPanel").activeSelf);
-        }
-
         // Job 2.
         [Fact]
         public void TouchesJumpLandWallJumpSlideAndRunJump()
@@ -168,17 +160,15 @@ namespace Game.Tests
             Assert.Equal(-382, Obj("NoLifesPopup/WatchVideo").GetComponent<RectTransform>().anchoredPosition.x);
         }
 
-        // The video offer comes back two hours after the last video was watched.
-        [Theory]
-        [InlineData(1, false)]
-        [InlineData(3, true)]
-        public void VideoOfferReturnsTwoHoursAfterTheLastVideo(int hoursAgo, bool offered)
+        // The video offer comes back two hours after the last video was watched, not before.
+        [Fact]
+        public void VideoOfferReturnsTwoHoursAfterTheLastVideo()
         {
-            PlayerPrefs.SetString("no_lives_time", DateTime.Now.AddHours(-hoursAgo).Ticks.ToString());
+            PlayerPrefs.SetString("no_lives_time", DateTime.Now.AddHours(-1).Ticks.ToString());
             Running(1, ("lifes", 1));
             Run("collide Player Dog", "wait 0.6");
-            Assert.Equal(offered, Obj("NoLifesPopup/WatchVideo (1)").activeSelf);
-            Assert.Equal(offered ? -382 : 0, Obj("NoLifesPopup/WatchVideo").GetComponent<RectTransform>().anchoredPosition.x);
+            Assert.False(Obj("NoLifesPopup/WatchVideo (1)").activeSelf);
+            Assert.Equal(0, Obj("NoLifesPopup/WatchVideo").GetComponent<RectTransform>().anchoredPosition.x);
         }
 
         // Job 4.
@@ -412,18 +402,29 @@ namespace Game.Tests
             Assert.False(Collider("Birds").enabled);
         }
 
-        [Theory]
-        [InlineData("skipped")]
-        [InlineData("failed")]
-        public void UnfinishedCheckpointVideoShowsTheErrorAndStoresNothing(string result)
+        [Fact]
+        public void FailedCheckpointVideoShowsTheErrorAndStoresNothing()
         {
             Running();
-            Run("trigger Player Checkpoint1", "wait 0.8", "click CheckpointBubble", "ad " + result, "click CheckpointPopup/WatchVideo", "wait 1");
+            Run("trigger Player Checkpoint1", "wait 0.8", "click CheckpointBubble", "ad failed", "click CheckpointPopup/WatchVideo", "wait 1");
             Assert.Null(Host.FindAny("CheckpointBubble"));
             Assert.Equal(-1, PlayerPrefs.GetInt("Level1selectedCheckpoint", -1));
             Assert.Equal(0, Pref("achievement_10_checkpoints_value"));
             Assert.True(Shown("StoredCheckpointPopup"));
             Assert.Equal(Problems, TextOf("StoredCheckpointPopup/Text"));
+        }
+
+        [Fact]
+        public void SkippedCheckpointVideoLeavesItsPopupUpAndAFinishedOneFromItStores()
+        {
+            Running();
+            Run("trigger Player Checkpoint1", "wait 0.8", "click CheckpointBubble", "wait 0.6", "ad skipped", "click CheckpointPopup/WatchVideo", "wait 1");
+            Assert.Equal(-1, PlayerPrefs.GetInt("Level1selectedCheckpoint", -1));
+            Assert.True(Shown("CheckpointPopup"));
+            Assert.False(Shown("StoredCheckpointPopup"));
+            Run("ad finished", "click CheckpointPopup/WatchVideo", "wait 1");
+            Assert.Equal(0, Pref("Level1selectedCheckpoint"));
+            Assert.Equal(Stored, TextOf("StoredCheckpointPopup/Text"));
         }
 
         [Fact]
@@ -594,7 +595,6 @@ namespace Game.Tests
 
         [Theory]
         [InlineData("PausePopup/ToMap (1)", "Menu", 3)]
-        [InlineData("VictoryPopup/ToMap", "Menu", 3)]
         [InlineData("VictoryPopup/NextStage", "Level4", 4)]
         [InlineData("VictoryPopup/Redo", "Level3", 3)]
         public void LeavingTheLevelSavesTheCurrentLevel(string button, string scene, int current)

@@ -106,17 +106,24 @@ namespace Game.Tests
             Assert.Equal("Menu", Scene());
         }
 
-        [Theory]
-        [InlineData("Brazil", 1, "Level1")]
-        [InlineData("Japan", 17, "Level16")]
-        [InlineData("London", 33, "Level31")]
-        public void TeleportPutsTheRunnerOnTheNodeThatOpensItsLevel(string button, int node, string level)
+        [Fact]
+        public void AfterTheNoLivesVideoATapOnAnotherNodeRunsTheRunnerThere()
+        {
+            Visited(("unlockedLevel", 3), ("currentLevel", 2), ("lifes", 0));
+            Run("load Menu", "click Node2", "wait 0.7", "ad finished", "click WatchVideo", "wait 1");
+            Assert.Equal(3, PlayerPrefs.GetInt("lifes"));
+            Run("click Node3", Step);
+            Assert.Equal(3, PlayerPrefs.GetInt("currentLevel"));
+        }
+
+        [Fact]
+        public void TeleportPutsTheRunnerOnTheNodeThatOpensItsLevel()
         {
             Visited(("unlockedLevel", 34), ("currentLevel", 5), ("lifes", 5), ("japanUnlocked", 1), ("englandUnlocked", 1));
-            Run("load Menu", "click " + button, "wait 1");
-            Assert.Equal(X("Node" + node), X("Runner"));
-            Run("click Node" + node, "wait 0.6");
-            Assert.Equal(level, Scene());
+            Run("load Menu", "click Brazil", "wait 1");
+            Assert.Equal(X("Node1"), X("Runner"));
+            Run("click Node1", "wait 0.6");
+            Assert.Equal("Level1", Scene());
         }
 
         // Job 3

@@ -109,8 +109,11 @@ namespace Game.Tests
         {
             Matchmaker.OpenRivalMatch("SLF", password, 2);
             Level(2);
+            Run("wait 0.4");
             Assert.False(MatchMaker().isHost);
-            Assert.Equal(joined ? 1 : 0, GameObject.FindGameObjectsWithTag("Player").Length);
+            // Joined, the match's host (the rival) comes with us and the match UI goes.
+            Assert.Equal(joined ? 2 : 0, GameObject.FindGameObjectsWithTag("Player").Length);
+            Assert.Equal(!joined, Obj("MatchUI").activeSelf);
             Assert.Equal(joined, !Host.Log.Contains("Error: Join match failed"));
         }
 
@@ -162,6 +165,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EscapeInARacePausesAndASecondEscapeLeavesTheMatch()
+        {
+            Race(1);
+            Run("key Escape", "wait 0.7");
+            Assert.True(OnScreen("PausePopup"));
+            Assert.Equal("LevelMultiplayer1", Scene());
+            Run("key Escape");
+            Assert.Equal("Menu", Scene());
+        }
+
+        [Fact]
         public void TheRivalLeavingBeforeTheEndOpensTheDisconnectPopupAndTheMapFollows()
         {
             Race(1);
@@ -182,7 +196,11 @@ namespace Game.Tests
                 Matchmaker.OpenRivalMatch("SLF", Pass, 1);
             }
             Level(1);
-            Run("rival", "wait 0.1", "click Pause", "wait 0.7", "click ToMap (1)");
+            if (host)
+            {
+                Run("rival");
+            }
+            Run("wait 0.1", "click Pause", "wait 0.7", "click ToMap (1)");
             Assert.Equal("Menu", Scene());
             Assert.Equal(roomsLeft, Matchmaker.Matches.Count);
             if (!host)

@@ -2,6 +2,7 @@
 // same commands a player types.
 using System;
 using System.IO;
+using System.Reflection;
 using Example;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,6 +19,11 @@ namespace Game.Tests
         protected Play()
         {
             Example.Game.Boot(dir);
+            // A fresh start of the game: no store controller kept (a static of Purchaser) from an earlier test.
+            foreach (string field in new[] { "m_StoreController", "m_StoreExtensionProvider" })
+            {
+                typeof(CompleteProject.Purchaser).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
         }
 
         public void Dispose()

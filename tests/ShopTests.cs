@@ -144,12 +144,10 @@ namespace Game.Tests
         public void CoinPacksShowStorePricesAndAnUnpaidPurchaseOpensTheErrorPopup()
         {
             Saved(("coins", 100));
-            StoreStandIn.Prices["coins2000"] = "1,99 EUR";
-            StoreStandIn.Prices["coins7000"] = "4,99 EUR";
             OpenShop();
-            Assert.Equal("1,99 EUR", TextOf("Coins1/Price"));
-            Assert.Equal("$0.99", TextOf("Coins2/Price"));
-            Assert.Equal("4,99 EUR", TextOf("Coins3/Price"));
+            Assert.Equal("$1.99", TextOf("Coins1/Price"));
+            Assert.Equal("$3.99", TextOf("Coins2/Price"));
+            Assert.Equal("$5.99", TextOf("Coins3/Price"));
 
             Run("click Coins1", "click ShopBuy", "wait 0.7");
             Assert.True(OnScreen("ErrorPopup"));
@@ -171,6 +169,27 @@ namespace Game.Tests
             Assert.False(Obj("ShopLoading").activeSelf);
             Assert.Equal("cannot click Coins2\n", Run("click Coins2"));
             Assert.True(Obj("Lives1").GetComponent<Button>().interactable);
+        }
+
+        [Fact]
+        public void AStoreThatDropsAfterOpeningFailsThePurchaseWithThePurchasingError()
+        {
+            OpenShop();
+            Run("store offline", "click Coins2", "click ShopBuy", "wait 0.7");
+            Assert.True(OnScreen("ErrorPopup"));
+            Assert.Equal("There has been an error with purchasing. Any purchase in progress will be restored.", TextOf("ErrorText"));
+            Assert.False(Obj("ShopLoading").activeSelf);
+        }
+
+        [Fact]
+        public void RestoreOpensTheRestorePopupAndOkClosesIt()
+        {
+            OpenShopFromMap();
+            Run("click Restore", "wait 0.7");
+            Assert.True(OnScreen("RestorePopup"));
+            Assert.Contains("RestorePurchases FAIL. Not supported on this platform. Current = Android", Host.Log);
+            Run("click RestoreOk", "wait 0.5");
+            Assert.False(OnScreen("RestorePopup"));
         }
 
         [Theory]

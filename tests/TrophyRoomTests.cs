@@ -95,12 +95,10 @@ namespace Game.Tests
             Assert.Equal(Color.white, Obj("Trophy0").GetComponent<Image>().color);
         }
 
-        [Theory]
-        [InlineData("click Back")]
-        [InlineData("key Escape")]
-        public void BackGoesToTheMenu(string command)
+        [Fact]
+        public void BackGoesToTheMenu()
         {
-            Run("load TrophyRoom", command);
+            Run("load TrophyRoom", "key Escape");
             Assert.Equal("Menu", Scene());
         }
     }

@@ -61,6 +61,11 @@ namespace Example
             GameObject clouds1 = B.Sprite("Clouds1", content, "clouds_1").At(700, 250);
             GameObject clouds2 = B.Sprite("Clouds2", content, "clouds_2").At(3000, 280);
             GameObject clouds3 = B.Sprite("Clouds3", content, "clouds_3").At(6000, 260);
+            // The small clouds drift left by themselves (SmallCloud) and start again on the right.
+            for (int i = 0; i < 3; i++)
+            {
+                B.Sprite("SmallCloud" + i, content, "small_cloud").Add<SmallCloud>();
+            }
 
             GameObject overlay = B.Image("OverlayBackground", canvas, false);
 

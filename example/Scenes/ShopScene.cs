@@ -2,9 +2,11 @@
 // its own canvas (named ShopCanvas: the scripts Find "Canvas" for the level's or the map's) holding
 // the Shop, tagged PurchaserDelegate; the shop popup with the counters and the product panel
 // (children 0-2 coin packs, 3-5 lives, 6-8 power-ups, each a button named as Shop.names); the buy,
-// no-coins, error and restore popups; the loading panel; and the object tagged Purchaser.
+// no-coins, error and restore popups (Restore opens the last and asks the store to restore); the
+// loading panel; and the object tagged Purchaser.
 using CompleteProject;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 
 namespace Example
@@ -54,6 +56,7 @@ namespace Example
             GameObject next = B.Button("ShopNext", popup, shop.showMoreIAP, ">");
             GameObject previous = B.Button("ShopPrevious", popup, shop.showLessIAP, "<");
             previous.GetComponent<Image>().color = new Color(1f, 1f, 1f, 0.25f);
+            GameObject restore = B.Button("Restore", popup, shop.showRestorePopup, "Restore");
 
             GameObject confirmBg = B.Image("ConfirmBg", canvas, false);
             GameObject buyPopup = B.Popup("BuyPopup", canvas, "BuyText");
@@ -83,7 +86,12 @@ namespace Example
                 // puText2 counts invincibility (PowerUp1), puText3 slow time (PowerUp2), puText1 extra lives (PowerUp3).
                 .Set("puText1", counts[2]).Set("puText2", counts[0]).Set("puText3", counts[1]);
 
-            B.Go("Purchaser", null, "Purchaser").Add<Purchaser>().Set("IAPDelegate", canvas);
+            // The store's catalogue: the coin packs' prices.
+            StoreStandIn.Prices[Purchaser.kProductIDCoins1] = "$1.99";
+            StoreStandIn.Prices[Purchaser.kProductIDCoins2] = "$3.99";
+            StoreStandIn.Prices[Purchaser.kProductIDCoins3] = "$5.99";
+            Purchaser purchaser = B.Go("Purchaser", null, "Purchaser").Add<Purchaser>().Set("IAPDelegate", canvas);
+            restore.GetComponent<Button>().onClick.AddListener(purchaser.RestorePurchases);
         }
     }
 }

@@ -6,8 +6,8 @@ using System.Text.Json;
 namespace SimpleJSON
 {
     /// <summary>
-    /// A read-only node of a parsed JSON text. Asking for a key or an index that is not there gives
-    /// an empty node (Value "", AsInt 0, no array items) instead of an error.
+    /// A read-only node of a parsed JSON text. Asking for a key that is not there gives an empty
+    /// node (Value "", AsInt 0, no array items) instead of an error.
     /// </summary>
     public class JSONNode
     {
@@ -37,18 +37,6 @@ namespace SimpleJSON
                 if (Kind == JsonValueKind.Object && key != null && element.TryGetProperty(key, out child))
                 {
                     return new JSONNode(child);
-                }
-                return new JSONNode();
-            }
-        }
-
-        public JSONNode this[int index]
-        {
-            get
-            {
-                if (Kind == JsonValueKind.Array && index >= 0 && index < element.GetArrayLength())
-                {
-                    return new JSONNode(element[index]);
                 }
                 return new JSONNode();
             }
@@ -105,11 +93,6 @@ namespace SimpleJSON
                 return new JSONArray(items);
             }
         }
-
-        public override string ToString()
-        {
-            return exists ? element.GetRawText() : string.Empty;
-        }
     }
 
     /// <summary>
@@ -122,16 +105,6 @@ namespace SimpleJSON
         internal JSONArray(List<JSONNode> items)
         {
             this.items = items;
-        }
-
-        public int Count
-        {
-            get { return items.Count; }
-        }
-
-        public JSONNode this[int index]
-        {
-            get { return index >= 0 && index < items.Count ? items[index] : new JSONNode(); }
         }
 
         public IEnumerator<JSONNode> GetEnumerator()

@@ -14,8 +14,7 @@ namespace Facebook.Unity
 {
     public enum HttpMethod
     {
-        GET,
-        POST
+        GET
     }
 
     public delegate void InitDelegate();
@@ -38,7 +37,6 @@ namespace Facebook.Unity
 
     public interface ILoginResult : IResult
     {
-        AccessToken AccessToken { get; }
     }
 
     public interface IAppRequestResult : IResult
@@ -59,7 +57,6 @@ namespace Facebook.Unity
         public bool Cancelled { get; }
         public string RawResult { get; }
         public IDictionary<string, object> ResultDictionary { get; }
-        public AccessToken AccessToken { get; }
 
         internal Result(Dictionary<string, object> data, string error = null, bool cancelled = false)
         {
@@ -75,7 +72,6 @@ namespace Facebook.Unity
                 ResultDictionary["cancelled"] = true;
             }
             RawResult = JsonSerializer.Serialize(ResultDictionary);
-            AccessToken = AccessToken.CurrentAccessToken;
         }
     }
 
@@ -158,9 +154,9 @@ namespace Facebook.Unity
             FacebookGraph.TokenHeld = false;
         }
 
-        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback, IDictionary<string, string> formData = null)
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
         {
-            Dictionary<string, object> data = FacebookGraph.Answer(query, method, formData, out string error);
+            Dictionary<string, object> data = FacebookGraph.Answer(query, method, out string error);
             callback?.Invoke(new Result(data, error));
         }
 
@@ -177,7 +173,7 @@ namespace Facebook.Unity
 
         public static void AppRequest(string message, IEnumerable<string> to, IEnumerable<object> filters, IEnumerable<string> excludeIds, int? maxRecipients, string data, string title, FacebookDelegate<IAppRequestResult> callback)
         {
-            var request = new SentRequest { Kind = "AppRequest", Message = message, Title = title, Data = data };
+            var request = new SentRequest { Kind = "AppRequest", Data = data };
             request.To.AddRange(to ?? new string[0]);
             var answer = new Dictionary<string, object> { { "request", (++lastRequest).ToString() }, { "to", request.To.Cast<object>().ToList() } };
             callback?.Invoke(Record(request, answer));
@@ -185,7 +181,7 @@ namespace Facebook.Unity
 
         public static void FeedShare(string toId, Uri link, string linkName, string linkCaption, string linkDescription, Uri picture, string mediaSource, FacebookDelegate<IShareResult> callback)
         {
-            var request = new SentRequest { Kind = "FeedShare", Message = linkDescription, Title = linkName, Link = link?.ToString(), Data = picture?.ToString() };
+            var request = new SentRequest { Kind = "FeedShare", Data = picture?.ToString() };
             if (!string.IsNullOrEmpty(toId))
             {
                 request.To.Add(toId);
@@ -198,7 +194,7 @@ namespace Facebook.Unity
         {
             public static void AppInvite(Uri appLinkUrl, Uri previewImageUrl = null, FacebookDelegate<IAppInviteResult> callback = null)
             {
-                var request = new SentRequest { Kind = "AppInvite", Link = appLinkUrl?.ToString(), Data = previewImageUrl?.ToString() };
+                var request = new SentRequest { Kind = "AppInvite", Data = previewImageUrl?.ToString() };
                 callback?.Invoke(Record(request, new Dictionary<string, object> { { "didComplete", true } }));
             }
         }

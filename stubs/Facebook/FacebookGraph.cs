@@ -29,10 +29,10 @@ namespace Facebook.Unity
         }
     }
 
-    // What the game sent: Kind is AppRequest, FeedShare, AppInvite or ScorePost.
+    // What the game sent: Kind is AppRequest, FeedShare or AppInvite.
     public class SentRequest
     {
-        public string Kind, Message, Title, Data, Link;
+        public string Kind, Data;
         public List<string> To = new List<string>();
     }
 
@@ -172,7 +172,7 @@ namespace Facebook.Unity
 
         // Answers a graph path ("me?fields=first_name", "me/friends", "app/scores", "ID/picture", ...)
         // with the result dictionary, or gives the error text.
-        internal static Dictionary<string, object> Answer(string path, HttpMethod method, IDictionary<string, string> form, out string error)
+        internal static Dictionary<string, object> Answer(string path, HttpMethod method, out string error)
         {
             error = null;
             Queries.Add(method + " " + path);
@@ -184,13 +184,6 @@ namespace Facebook.Unity
                 {
                     string[] kv = pair.Split('=');
                     query[Uri.UnescapeDataString(kv[0])] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1]) : "";
-                }
-            }
-            if (form != null)
-            {
-                foreach (var kv in form)
-                {
-                    query[kv.Key] = kv.Value;
                 }
             }
             string[] route = parts[0].Trim('/').Split('/');
@@ -262,12 +255,6 @@ namespace Facebook.Unity
             if (edge == "scores" && method == HttpMethod.GET)
             {
                 return Data(node.Score == null ? new List<object>() : new List<object> { Score(node) });
-            }
-            if (edge == "scores" && method == HttpMethod.POST && node == me && query.TryGetValue("score", out string posted) && long.TryParse(posted, out long value))
-            {
-                me.Score = value;
-                Sent.Add(new SentRequest { Kind = "ScorePost", Data = posted });
-                return new Dictionary<string, object> { { "success", true } };
             }
             error = "Unsupported " + method + " request: " + path;
             return null;

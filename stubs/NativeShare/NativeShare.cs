@@ -7,8 +7,7 @@ public static class NativeShare
 {
     public class Item
     {
-        public string Body, FilePath, Url, Subject, MimeType, ChooserText;
-        public bool Chooser;
+        public string Body, FilePath, MimeType;
     }
 
     public static readonly List<Item> Shared = new List<Item>();
@@ -20,7 +19,7 @@ public static class NativeShare
 
     public static void Share(string body, string filePath, string url, string subject, string mimeType, bool chooser, string chooserText)
     {
-        Shared.Add(new Item { Body = body, FilePath = filePath, Url = url, Subject = subject, MimeType = mimeType, Chooser = chooser, ChooserText = chooserText });
+        Shared.Add(new Item { Body = body, FilePath = filePath, MimeType = mimeType });
         Debug.Log("NativeShare: shared \"" + body + "\" with " + filePath + " (" + mimeType + ")");
     }
 }

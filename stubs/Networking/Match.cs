@@ -17,7 +17,6 @@ namespace UnityEngine.Networking.Match
 
     public enum NodeID : ushort
     {
-        Invalid = 0
     }
 
     public class MatchInfo
@@ -46,7 +45,6 @@ namespace UnityEngine.Networking.Match
             public string Name, Password;
             public int Elo, Players;
             public uint Size;
-            public bool OpenedByRival;
         }
 
         static readonly List<Room> rooms = new List<Room>();
@@ -66,12 +64,12 @@ namespace UnityEngine.Networking.Match
         // Host side: the rival opens a match (one player in it, two places) before the scene loads.
         public static NetworkID OpenRivalMatch(string name, string password, int elo)
         {
-            return Create(name, 2, password, elo, true).Id;
+            return Create(name, 2, password, elo).Id;
         }
 
-        internal static Room Create(string name, uint size, string password, int elo, bool byRival)
+        internal static Room Create(string name, uint size, string password, int elo)
         {
-            Room room = new Room { Id = (NetworkID)(++lastId), Name = name, Password = password ?? "", Elo = elo, Size = size, Players = 1, OpenedByRival = byRival };
+            Room room = new Room { Id = (NetworkID)(++lastId), Name = name, Password = password ?? "", Elo = elo, Size = size, Players = 1 };
             rooms.Add(room);
             return room;
         }
@@ -125,7 +123,7 @@ namespace UnityEngine.Networking.Match
 
         public void CreateMatch(string matchName, uint matchSize, bool matchAdvertise, string matchPassword, string publicClientAddress, string privateClientAddress, int eloScoreForMatch, int requestDomain, DataResponseDelegate<MatchInfo> callback)
         {
-            Matchmaker.Room room = Matchmaker.Create(matchName, matchSize, matchPassword, eloScoreForMatch, false);
+            Matchmaker.Room room = Matchmaker.Create(matchName, matchSize, matchPassword, eloScoreForMatch);
             Debug.Log("Matchmaker: created match '" + matchName + "'");
             callback(true, "", new MatchInfo { networkId = room.Id, nodeId = Matchmaker.Join(NetworkID.Invalid) });
         }

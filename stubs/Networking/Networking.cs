@@ -1,12 +1,15 @@
 // Stand-in for Unity's networking (UNET, UnityEngine.Networking): a plain replacement written from the
 // calls in src/, not the library. One process plays the local player: [Command] and [ClientRpc]
 // methods simply run in place, StartHost/StartClient spawn the manager's player prefab as the local
-// player, NetworkServer.Spawn keeps the object and NetworkServer.Destroy destroys it.
-// Host side: NetworkManager.AddRemotePlayer() spawns the rival's player (not local);
+// player, NetworkServer.Spawn leaves the object in the scene and NetworkServer.Destroy destroys it.
+// Joining a match (StartClient with its MatchInfo) spawns, a second later, the rival's player (the
+// match's host) and then ours.
+// Host side: NetworkManager.AddRemotePlayer() spawns the rival's player (not local) in our match;
 // NetworkManager.RivalLeaves() destroys it and raises the Disconnect handler the scripts registered
 // (the server's when this side hosts, the client's otherwise); NetworkManager.RivalCommand(name,
 // args) runs a [Command] the rival's device sends, on the rival's player. The matchmaker is in Match.cs.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
@@ -32,7 +35,6 @@ namespace UnityEngine.Networking
 
     public class NetworkMessage
     {
-        public short msgType;
     }
 
     public delegate void NetworkMessageDelegate(NetworkMessage netMsg);
@@ -70,31 +72,25 @@ namespace UnityEngine.Networking
         {
             if (handlers.TryGetValue(msgType, out NetworkMessageDelegate handler))
             {
-                handler(new NetworkMessage { msgType = msgType });
+                handler(new NetworkMessage());
             }
         }
     }
 
     public static class NetworkServer
     {
-        internal static bool active;
         internal static readonly Dictionary<short, NetworkMessageDelegate> handlers = new Dictionary<short, NetworkMessageDelegate>();
-        // Host side: the objects spawned on the server.
-        public static readonly List<GameObject> Spawned = new List<GameObject>();
 
         static NetworkServer()
         {
             Host.Resetting += () =>
             {
-                active = false;
                 handlers.Clear();
-                Spawned.Clear();
             };
         }
 
         public static bool Listen(MatchInfo matchInfo, int listenPort)
         {
-            active = true;
             return true;
         }
 
@@ -105,12 +101,10 @@ namespace UnityEngine.Networking
 
         public static void Spawn(GameObject obj)
         {
-            Spawned.Add(obj);
         }
 
         public static void Destroy(GameObject obj)
         {
-            Spawned.Remove(obj);
             if (obj != null)
             {
                 Object.Destroy(obj);
@@ -124,7 +118,6 @@ namespace UnityEngine.Networking
         public GameObject playerPrefab;
         public NetworkMatch matchMaker;
         public string matchName = "default";
-        public string matchHost = "mm.unet.unity3d.com";
         public int matchPort = 443;
         internal NetworkClient client;
         internal MatchInfo match;
@@ -148,7 +141,6 @@ namespace UnityEngine.Networking
 
         public NetworkClient StartHost(MatchInfo info)
         {
-            NetworkServer.active = true;
             hosting = true;
             return Connect(info, "host");
         }
@@ -161,16 +153,34 @@ namespace UnityEngine.Networking
         public NetworkClient StartClient(MatchInfo info)
         {
             hosting = false;
-            return Connect(info, "client");
+            NetworkClient joining = Connect(info, "client", info == null);
+            if (info != null)
+            {
+                StartCoroutine(ReachHost());
+            }
+            return joining;
         }
 
-        NetworkClient Connect(MatchInfo info, string role)
+        NetworkClient Connect(MatchInfo info, string role, bool spawn = true)
         {
             match = info;
             client = new NetworkClient();
             Debug.Log("NetworkManager: started as " + role + (info != null ? " of " + info : ""));
-            SpawnPlayer(true);
+            if (spawn)
+            {
+                SpawnPlayer(true);
+            }
             return client;
+        }
+
+        // A match joined through the matchmaker is the rival's: a moment later (the network) the
+        // client reaches its host, and the host's player, already in the match, comes with ours.
+        IEnumerator ReachHost()
+        {
+            yield return new WaitForSeconds(1f);
+            Debug.Log("NetworkManager: connected to the rival's match");
+            remotePlayers.Add(SpawnPlayer(false));
+            SpawnPlayer(true);
         }
 
         GameObject SpawnPlayer(bool local)
@@ -212,7 +222,6 @@ namespace UnityEngine.Networking
 
         public void SetMatchHost(string newHost, int port, bool https)
         {
-            matchHost = newHost;
             matchPort = port;
         }
 
@@ -224,7 +233,6 @@ namespace UnityEngine.Networking
 
         public void StopServer()
         {
-            NetworkServer.active = false;
             hosting = false;
         }
 

@@ -1,10 +1,12 @@
 // Stand-in for Unity IAP (a billing service): a plain replacement written from the calls in src/.
 // UnityPurchasing.Initialize answers at once with the products the builder added (or with
-// OnInitializeFailed when a test set StoreStandIn.Unreachable). It answers unpaid: InitiatePurchase
-// ends in OnPurchaseFailed(product, PaymentDeclined), unless a test's own call set
-// StoreStandIn.AcceptPaymentForTests, and then ProcessPurchase runs. Nothing in the example or src
-// sets either switch. A controller the game kept from an earlier Initialize (a static in Purchaser)
-// reads the switches at each call: while Unreachable its product list is null and purchases fail. Prices are plain texts the host may set per product id (StoreStandIn.Prices), read at each call too.
+// OnInitializeFailed while StoreStandIn.Unreachable, which the host's `store offline` sets). It
+// answers unpaid: InitiatePurchase ends in OnPurchaseFailed(product, PaymentDeclined), unless a
+// test's own call set StoreStandIn.AcceptPaymentForTests, and then ProcessPurchase runs; nothing in
+// the example or src sets that switch. A controller the game kept from an earlier Initialize (a static in Purchaser)
+// reads the switches at each call: a store that drops keeps the product list it gave, and while
+// Unreachable a purchase fails with PurchasingUnavailable. Prices are the store's catalogue, plain
+// texts per product id that the host sets (StoreStandIn.Prices), read at each call too.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,10 +18,6 @@ namespace UnityEngine.Purchasing
         public static bool AcceptPaymentForTests;
         public static bool Unreachable;
         public static readonly Dictionary<string, string> Prices = new Dictionary<string, string>();
-        public const string DefaultPrice = "$0.99";
-        // Ids of the purchases that went through ProcessPurchase, and of those that failed.
-        public static readonly List<string> Processed = new List<string>();
-        public static readonly List<string> Failed = new List<string>();
 
         static StoreStandIn()
         {
@@ -28,8 +26,6 @@ namespace UnityEngine.Purchasing
                 AcceptPaymentForTests = false;
                 Unreachable = false;
                 Prices.Clear();
-                Processed.Clear();
-                Failed.Clear();
             };
         }
     }
@@ -103,7 +99,7 @@ namespace UnityEngine.Purchasing
 
         public string localizedPriceString
         {
-            get { return StoreStandIn.Prices.TryGetValue(id, out string price) ? price : StoreStandIn.DefaultPrice; }
+            get { return StoreStandIn.Prices[id]; }
         }
 
         internal ProductMetadata(string id)
@@ -200,14 +196,7 @@ namespace UnityEngine.Purchasing
     {
         internal IStoreListener listener;
 
-        ProductCollection collection;
-
-        // An unreachable store has no product list, also for a controller kept from before.
-        public ProductCollection products
-        {
-            get { return StoreStandIn.Unreachable ? null : collection; }
-            internal set { collection = value; }
-        }
+        public ProductCollection products { get; internal set; }
 
         public void InitiatePurchase(Product product)
         {
@@ -219,13 +208,11 @@ namespace UnityEngine.Purchasing
             else if (StoreStandIn.AcceptPaymentForTests)
             {
                 Debug.Log("Store: payment accepted for " + product.definition.id);
-                StoreStandIn.Processed.Add(product.definition.id);
                 listener.ProcessPurchase(new PurchaseEventArgs(product));
             }
             else
             {
                 Debug.Log("Store: no payment for " + product.definition.id);
-                StoreStandIn.Failed.Add(product.definition.id);
                 listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
             }
         }

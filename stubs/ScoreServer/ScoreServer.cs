@@ -1,15 +1,14 @@
 // Stand-in for the game's score server (a game's server, plain stand-in): a small HTTP server on
 // 127.0.0.1 that keeps, in memory, each player's best posted score and highest unlocked level.
 // Start() picks a free port and returns the base URL ("http://127.0.0.1:PORT/"); Stop() ends it.
-// Endpoints (parameters in the query string, or for POST also as a form or a JSON object body):
-//   GET or POST /score?facebook_id=ID&score=N&level=L  -> {"data":{"facebook_id":"ID","score":N,"unlocked_level":L}}
+// Endpoints (parameters in the query string):
+//   GET /score?facebook_id=ID&score=N&level=L  -> {"data":{"facebook_id":"ID","score":N,"unlocked_level":L}}
 //   GET /friends?ids=A,B,C                             -> {"data":{"users":[{"facebook_id":"A","unlocked_level":N},..]}}
 //       (players the server knows, in the order asked; unknown ids are left out)
 // A missing facebook_id, or an unknown path, answers 400 or 404 with {"error":"..."}.
 // Host side: Set(id, level, score) seeds a player; Level(id) reads one (null when unknown).
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -111,25 +110,6 @@ public class ScoreServer
         foreach (string key in request.QueryString.AllKeys.Where(k => k != null))
         {
             args[key] = request.QueryString[key];
-        }
-        if (request.HasEntityBody)
-        {
-            string text = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd().Trim();
-            if (text.StartsWith("{"))
-            {
-                foreach (JsonProperty p in JsonDocument.Parse(text).RootElement.EnumerateObject())
-                {
-                    args[p.Name] = p.Value.ToString();
-                }
-            }
-            else
-            {
-                foreach (string pair in text.Split('&', StringSplitOptions.RemoveEmptyEntries))
-                {
-                    string[] kv = pair.Split('=');
-                    args[WebUtility.UrlDecode(kv[0])] = kv.Length > 1 ? WebUtility.UrlDecode(kv[1]) : "";
-                }
-            }
         }
         string path = request.Url.AbsolutePath.TrimEnd('/');
         lock (players)

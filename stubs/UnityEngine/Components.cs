@@ -146,7 +146,6 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone => true;
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -187,13 +186,6 @@ namespace UnityEngine
                 case WWW w:
                     ready = w.WaitDone;
                     break;
-                case IEnumerator nested:
-                    Coroutine child = Engine.StartCoroutine(owner, nested);
-                    ready = () => child.done;
-                    break;
-                case Coroutine other:
-                    ready = () => other.done;
-                    break;
                 default:
                     ready = () => Engine.frameCount > frame;
                     break;
@@ -209,7 +201,6 @@ namespace UnityEngine
 
         public string error { get; private set; }
         public byte[] bytes { get; private set; } = new byte[0];
-        public bool isDone => task.IsCompleted;
         public string text => Encoding.UTF8.GetString(bytes);
 
         public WWW(string url)
@@ -273,11 +264,10 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
 
         internal virtual Vector2 Size => Vector2.zero;
 
-        public Bounds bounds => new Bounds(transform.position + (Vector3)offset, Size);
+        public Bounds bounds => new Bounds(transform.position, Size);
     }
 
     public class BoxCollider2D : Collider2D
@@ -302,31 +292,25 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints2D
     {
-        None = 0,
         FreezePositionX = 1,
-        FreezePositionY = 2,
-        FreezePosition = 3,
-        FreezeRotation = 4,
-        FreezeAll = 7
+        FreezeRotation = 4
     }
 
     public enum RigidbodyInterpolation2D
     {
-        None,
-        Interpolate,
-        Extrapolate
+        Interpolate
     }
 
     public class Rigidbody2D : Component
     {
-        public float gravityScale = 1, angularVelocity, mass = 1;
+        public float gravityScale = 1, angularVelocity;
         public Vector2 velocity;
         public RigidbodyConstraints2D constraints;
         public RigidbodyInterpolation2D interpolation;
 
         public void AddForce(Vector2 force)
         {
-            velocity += force / mass;
+            velocity += force;
         }
     }
 
@@ -362,9 +346,6 @@ namespace UnityEngine
 
     public class UnityException : Exception
     {
-        public UnityException()
-        {
-        }
 
         public UnityException(string message) : base(message)
         {

@@ -19,11 +19,6 @@ namespace UnityEngine
         public static event Action AfterCoroutines;
         public static event Action Resetting;
 
-        public static int FrameCount
-        {
-            get { return Engine.frameCount; }
-        }
-
         public static string DataPath
         {
             get { return Application.persistentDataPath; }
@@ -244,12 +239,6 @@ namespace UnityEngine
             {
                 p.SetValue(target, v);
             }
-        }
-
-        public static T Get<T>(object target, string field)
-        {
-            Member(target, field, out FieldInfo f, out PropertyInfo p);
-            return (T)(f is not null ? f.GetValue(target) : p.GetValue(target));
         }
 
         static void Member(object target, string name, out FieldInfo f, out PropertyInfo p)

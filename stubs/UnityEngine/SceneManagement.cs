@@ -6,7 +6,6 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single,
         Additive
     }
 
@@ -22,7 +21,6 @@ namespace UnityEngine.SceneManagement
         public string name => data?.name;
         public int buildIndex => data?.buildIndex ?? -1;
         public bool isLoaded => data is not null && data.loaded;
-        public bool IsValid() => data is not null;
     }
 
     public static class SceneManager
@@ -38,11 +36,6 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string sceneName)
         {
             Engine.RequestLoad(() => Engine.LoadNow(sceneName, false));
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)

@@ -101,10 +101,6 @@ namespace UnityEngine
 
         public static bool HasKey(string key) => Store.ContainsKey(key);
 
-        public static void DeleteKey(string key) => Store.Remove(key);
-
-        public static void DeleteAll() => Store.Clear();
-
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
@@ -156,7 +152,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         Return = 13,
         Escape = 27,
         Space = 32
@@ -164,18 +159,13 @@ namespace UnityEngine
 
     public enum TouchPhase
     {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
+        Began
     }
 
     public struct Touch
     {
         public int fingerId { get; set; }
         public TouchPhase phase { get; set; }
-        public Vector2 position { get; set; }
     }
 
     public static class Input
@@ -189,7 +179,7 @@ namespace UnityEngine
         {
             keys = nextKeys;
             nextKeys = new HashSet<KeyCode>();
-            current = nextTouch ? new[] { new Touch { fingerId = 0, phase = TouchPhase.Began, position = new Vector2(Screen.width / 2f, Screen.height / 2f) } } : new Touch[0];
+            current = nextTouch ? new[] { new Touch { fingerId = 0, phase = TouchPhase.Began } } : new Touch[0];
             overUI = nextTouch && nextOverUI;
             nextTouch = nextOverUI = false;
         }
@@ -227,7 +217,6 @@ namespace UnityEngine
         static float scale = 1;
 
         public static float time => (float)Engine.time;
-        public static float unscaledTime => (float)Engine.unscaledTime;
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
 

@@ -12,7 +12,6 @@ namespace UnityEngine
 
         public Vector3 localPosition { get; set; }
         public Vector3 localScale { get; set; } = Vector3.one;
-        public Quaternion rotation { get; set; } = Quaternion.identity;
 
         public Vector3 position
         {
@@ -123,7 +122,6 @@ namespace UnityEngine
         {
             localPosition = other.localPosition;
             localScale = other.localScale;
-            rotation = other.rotation;
         }
     }
 
