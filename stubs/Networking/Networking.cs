@@ -142,7 +142,9 @@ namespace UnityEngine.Networking
         public NetworkClient StartHost(MatchInfo info)
         {
             hosting = true;
-            return Connect(info, "host");
+            Connect(info, "host");
+            SpawnPlayer(true);
+            return client;
         }
 
         public NetworkClient StartClient()
@@ -153,24 +155,23 @@ namespace UnityEngine.Networking
         public NetworkClient StartClient(MatchInfo info)
         {
             hosting = false;
-            NetworkClient joining = Connect(info, "client", info == null);
+            Connect(info, "client");
             if (info != null)
             {
                 StartCoroutine(ReachHost());
             }
-            return joining;
-        }
-
-        NetworkClient Connect(MatchInfo info, string role, bool spawn = true)
-        {
-            match = info;
-            client = new NetworkClient();
-            Debug.Log("NetworkManager: started as " + role + (info != null ? " of " + info : ""));
-            if (spawn)
+            else
             {
                 SpawnPlayer(true);
             }
             return client;
+        }
+
+        void Connect(MatchInfo info, string role)
+        {
+            match = info;
+            client = new NetworkClient();
+            Debug.Log("NetworkManager: started as " + role + (info != null ? " of " + info : ""));
         }
 
         // A match joined through the matchmaker is the rival's: a moment later (the network) the

@@ -3,10 +3,11 @@
 // OnInitializeFailed while StoreStandIn.Unreachable, which the host's `store offline` sets). It
 // answers unpaid: InitiatePurchase ends in OnPurchaseFailed(product, PaymentDeclined), unless a
 // test's own call set StoreStandIn.AcceptPaymentForTests, and then ProcessPurchase runs; nothing in
-// the example or src sets that switch. A controller the game kept from an earlier Initialize (a static in Purchaser)
-// reads the switches at each call: a store that drops keeps the product list it gave, and while
-// Unreachable a purchase fails with PurchasingUnavailable. Prices are the store's catalogue, plain
-// texts per product id that the host sets (StoreStandIn.Prices), read at each call too.
+// the example or src sets that switch. A controller the game kept from an earlier Initialize (a
+// static in Purchaser) reads the switches at each call: a store that drops keeps the product list it
+// gave, and while Unreachable a purchase fails with PurchasingUnavailable. Prices are the store's
+// catalogue, plain texts per product id that the host sets (StoreStandIn.Prices), read at each call
+// too.
 using System;
 using System.Collections.Generic;
 using System.Linq;
