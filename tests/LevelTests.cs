@@ -161,14 +161,16 @@ namespace Game.Tests
         }
 
         // The video offer comes back two hours after the last video was watched, not before.
-        [Fact]
-        public void VideoOfferReturnsTwoHoursAfterTheLastVideo()
+        [Theory]
+        [InlineData(-1, false, 0)]
+        [InlineData(-3, true, -382)]
+        public void VideoOfferReturnsTwoHoursAfterTheLastVideo(int hours, bool offered, float x)
         {
-            PlayerPrefs.SetString("no_lives_time", DateTime.Now.AddHours(-1).Ticks.ToString());
+            PlayerPrefs.SetString("no_lives_time", DateTime.Now.AddHours(hours).Ticks.ToString());
             Running(1, ("lifes", 1));
             Run("collide Player Dog", "wait 0.6");
-            Assert.False(Obj("NoLifesPopup/WatchVideo (1)").activeSelf);
-            Assert.Equal(0, Obj("NoLifesPopup/WatchVideo").GetComponent<RectTransform>().anchoredPosition.x);
+            Assert.Equal(offered, Obj("NoLifesPopup/WatchVideo (1)").activeSelf);
+            Assert.Equal(x, Obj("NoLifesPopup/WatchVideo").GetComponent<RectTransform>().anchoredPosition.x);
         }
 
         // Job 4.
