@@ -167,6 +167,7 @@ public partial class BallGoal : MonoBehaviour {
 	public int getRewardCoins () {
 		int numberOfGoldenBalls = 0;
 		int numberOfCoins = 0;
+		int numberOfNewCoins = 0;
 
 
 		// tempCoin0..2 are cleared and then refilled in scene order with 1 for a coin new this run
@@ -184,7 +185,7 @@ public partial class BallGoal : MonoBehaviour {
 					print("STEP 1");
 					PlayerPrefs.SetInt("tempCoin"+numberOfCoins, 1);
 					PlayerPrefs.SetInt (SceneManager.GetActiveScene().name + "goldenball_" + go.GetComponent<GoldenBall> ().ballId + "_aux", 2);
-					numberOfGoldenBalls++; numberOfCoins++;
+					numberOfGoldenBalls++; numberOfCoins++; numberOfNewCoins++;
 				} else if (PlayerPrefs.GetInt (SceneManager.GetActiveScene().name + "goldenball_" + go.GetComponent<GoldenBall>().ballId + "_aux") == 2) {
 					print("STEP 2");
 					numberOfGoldenBalls++;
@@ -257,6 +258,6 @@ public partial class BallGoal : MonoBehaviour {
 			coinsGained = 0;
 		}
 
-		return (numberOfCoins * 100) + coinsGained;
+		return (numberOfNewCoins * 100) + coinsGained;
 	}
 }

@@ -46,8 +46,13 @@ public class Birds : NetworkBehaviour
         // birds.
         this.GetComponent<Collider2D>().isTrigger = true;
         this.GetComponent<Collider2D>().enabled = false;
-        this.transform.GetChild(0).GetComponent<Animator>().Play("birds_hidden");
-        this.transform.GetChild(1).GetComponent<Animator>().Play("birds_hidden");
+        if (this.transform.childCount>0)
+        {
+            this.transform.GetChild(0).GetComponent<Animator>().Play("birds_hidden");
+            this.transform.GetChild(1).GetComponent<Animator>().Play("birds_hidden");
+        }
+        else
+            this.transform.GetComponent<Animator>().Play("birds_hidden");
     }
     [Command]
     public void Cmd_SetOwner(int owner)

@@ -144,9 +144,25 @@ public partial class Dog : NetworkBehaviour
                 moving = false;
             if (useInitPos)
             {
+                // A run under way is stopped so it cannot carry the dog off the restored spot; the
+                // dog then waits idle for its trigger, and type 2 starts over by itself.
+                LeanTween.cancel(gameObject);
                 this.direction = d;
                 this.gameObject.transform.position = p;
                 this.gameObject.transform.localScale = s;
+                if (type == 2)
+                    StartMoving();
+                else
+                {
+                    idle = true;
+                    if (this.transform.childCount == 0)
+                        this.gameObject.transform.GetComponent<Animator>().Play("dog_idle");
+                    else
+                    {
+                        this.gameObject.transform.GetChild(1).GetComponent<Animator>().Play("dog_idle");
+                        this.gameObject.transform.GetChild(0).GetComponent<Animator>().Play("dog_idle_glow");
+                    }
+                }
             }
         }
     }

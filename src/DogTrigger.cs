@@ -42,8 +42,13 @@ public partial class DogTrigger : NetworkBehaviour
                     {
                         dog.GetComponent<Dog>().idle = false;
                         dog.GetComponent<Dog>().StartMoving();
-                        dog.transform.GetChild(1).GetComponent<Animator>().Play("dog_run");
-                        dog.transform.GetChild(0).GetComponent<Animator>().Play("dog_run_glow");
+                        if (dog.transform.childCount > 0)
+                        {
+                            dog.transform.GetChild(1).GetComponent<Animator>().Play("dog_run");
+                            dog.transform.GetChild(0).GetComponent<Animator>().Play("dog_run_glow");
+                        }
+                        else
+                            dog.GetComponent<Animator>().Play("dog_run");
                     }
                 }
                 else
@@ -63,8 +68,13 @@ public partial class DogTrigger : NetworkBehaviour
                 {
                     dog.GetComponent<Dog>().idle = false;
                     dog.GetComponent<Dog>().StartMoving();
-                    dog.transform.GetChild(1).GetComponent<Animator>().Play("dog_run");
-                    dog.transform.GetChild(0).GetComponent<Animator>().Play("dog_run_glow");
+                    if (dog.transform.childCount > 0)
+                    {
+                        dog.transform.GetChild(1).GetComponent<Animator>().Play("dog_run");
+                        dog.transform.GetChild(0).GetComponent<Animator>().Play("dog_run_glow");
+                    }
+                    else
+                        dog.GetComponent<Animator>().Play("dog_run");
                 }
             }
             else if (stopType)

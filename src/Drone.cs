@@ -12,7 +12,7 @@ public class Drone : MonoBehaviour
         // Tween angle runs from 0 to 2π (or -2π when direction is -1) over speed seconds, tracing
         // an ellipse of radiusX by radiusY around the parent. speed is forced to 2.75 here,
         // whatever the inspector says.
-        LeanTween.value(0f, (Mathf.PI * 2)*direction, speed).setOnUpdate((float value) => {
+        LeanTween.value(gameObject, 0f, (Mathf.PI * 2)*direction, speed).setOnUpdate((float value) => {
             
             float tx = radiusX * Mathf.Cos(value);
             float ty = radiusY * Mathf.Sin(value);

@@ -46,6 +46,6 @@ public partial class JarWoman : MonoBehaviour
     }
     private void AnimateCollider() {
         // state is read before the caller flips it: true moves to -1.1, false back to 0.
-        LeanTween.moveLocalX(this.internalCollider, state ? 0f : -1.1f, state ? 0.2f/this.slowMultiply : 0.2f / this.slowMultiply);
+        LeanTween.moveLocalX(this.internalCollider, state ? -1.1f : 0f, state ? 0.2f/this.slowMultiply : 0.2f / this.slowMultiply);
     }
 }

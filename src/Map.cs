@@ -70,6 +70,7 @@ public partial class Map : MonoBehaviour {
 		WWW www = new WWW(url);
 		yield return www;
 		go.GetComponent<RawImage>().texture = www.texture as Texture;
+		www.Dispose();
 	}
 
 	/// <summary>
@@ -293,9 +294,8 @@ public partial class Map : MonoBehaviour {
 				}
 			}
 			// Children 2, 3 and 4 are the three golden-ball markers. One marker is shown per
-			// collected ball, whichever balls they are. This block assumes at least five children,
-			// but the guard only checks for four.
-			if (level.transform.childCount >= 4) {
+			// collected ball, whichever balls they are. Only a level with all five children has them.
+			if (level.transform.childCount >= 5) {
 				// The PlayerPrefs key index skips map slots: indices above 15 are shifted down by
 				// one and above 30 by two. Example: iter 16 reads "Level15...", iter 31 reads
 				// "Level29...", iter 10 reads "Level10...".
@@ -485,7 +485,8 @@ public partial class Map : MonoBehaviour {
 			}
 
 			if (nextDay) {
-				PlayerPrefs.SetString("rewardsLatestDayShown", DateTime.Today.ToString("yyyy-MM-dd HH:mm:ss"));
+				PlayerPrefs.SetString("rewardsLatestDayShown", DateTime.Today.ToString("yyyy-MM-dd HH:mm:ss",
+					System.Globalization.CultureInfo.InvariantCulture));
 				SafePlayerPrefs.Save();
 
 				AsyncOperation async = SceneManager.LoadSceneAsync("DailyRewards", LoadSceneMode.Additive);
@@ -497,8 +498,10 @@ public partial class Map : MonoBehaviour {
 		}
 	}
 
+	// A rewards scene still loading finds the map canvas itself (DailyRewards looks for "Canvas").
 	public void SetMapCanvas() {
-		(FindObjectOfType(typeof(DailyRewards)) as DailyRewards).mapCanvas = gameObject;
+		DailyRewards dailyRewards = FindObjectOfType(typeof(DailyRewards)) as DailyRewards;
+		if (dailyRewards != null) dailyRewards.mapCanvas = gameObject;
 	}
 
 	public void showJapanPopup() {
@@ -1003,8 +1006,9 @@ public partial class Map : MonoBehaviour {
 	public void IntroManagerNextText() {
 		currentText++;
 		if (currentText < introTexts.Count) {
+			int shownText = currentText;
 			LeanTween.alphaText(introText.GetComponent<RectTransform>(), 0f, 0.5f).setOnComplete(() => {
-				introText.GetComponent<Text>().text = introTexts[currentText];
+				introText.GetComponent<Text>().text = introTexts[shownText];
 				LeanTween.alphaText(introText.GetComponent<RectTransform>(), 1f, 0.5f);
 			});
 		} else {

@@ -885,7 +885,7 @@ public class NetworkNewPlayer : NewPlayer
 		{
 			celebrated++;
 			sound.loop = false;
-			sound.clip = winSound [(int)Mathf.Floor (Random.Range (0f, winSound.Length))];
+			sound.clip = winSound [Random.Range (0, winSound.Length)];
 			if (PlayerPrefs.GetInt ("soundOff", 0) == 0) 
 			{
 				sound.Play ();
@@ -1099,7 +1099,7 @@ public class NetworkNewPlayer : NewPlayer
 				animator.Play ("die");
 				Cmd_Animate ("die");
 				sound.loop = false;
-				sound.clip = dieSound[(int)Mathf.Floor(Random.Range(0f, dieSound.Length))];
+				sound.clip = dieSound[Random.Range(0, dieSound.Length)];
 				if (PlayerPrefs.GetInt ("soundOff", 0) == 0) 
 				{
 					sound.Play ();
@@ -1383,7 +1383,7 @@ public class NetworkNewPlayer : NewPlayer
 		Cmd_Animate ("jump");
 		gameObject.GetComponent<Rigidbody2D> ().gravityScale = 1;
 		sound.loop = false;
-		sound.clip = jumpSound[(int)Mathf.Floor(Random.Range(0f, jumpSound.Length))];
+		sound.clip = jumpSound[Random.Range(0, jumpSound.Length)];
 		if (PlayerPrefs.GetInt ("soundOff", 0) == 0) 
 		{
 			sound.Play ();
@@ -1426,7 +1426,7 @@ public class NetworkNewPlayer : NewPlayer
 		sound.loop = false;
 		animator.Play ("jump");
 		Cmd_Animate ("jump");
-		sound.clip = jumpSound[(int)Mathf.Floor(Random.Range(0f, jumpSound.Length))];
+		sound.clip = jumpSound[Random.Range(0, jumpSound.Length)];
 		if (PlayerPrefs.GetInt ("soundOff", 0) == 0) 
 		{
 			sound.Play ();

@@ -1061,9 +1061,9 @@ public partial class NewPlayer : NetworkBehaviour {
 		if((transform.GetChild(1).GetComponent<SpriteRenderer>().sprite).name.Contains("boy_cheer_3") && celebrated % 2 == 0 && celebrated < 4) {
 			celebrated++;
 			sound.loop = false;
-			// Floor of Random.Range(0, Length) gives an index from 0 to Length-1. Float Range can
-			// return Length itself, and the array must not be empty.
-			sound.clip = winSound[ (int) Mathf.Floor(Random.Range(0.0f, winSound.Length))]; 
+			// The int Random.Range(0, Length) gives an index from 0 to Length-1 (its maximum is
+			// left out), and the array must not be empty.
+			sound.clip = winSound[Random.Range(0, winSound.Length)]; 
 			if(PlayerPrefs.GetInt("soundOff", 0) == 0) {
 				sound.Play();
 			}
@@ -1237,7 +1237,7 @@ public partial class NewPlayer : NetworkBehaviour {
 
 				animator.Play("die");				
 				sound.loop = false;
-				sound.clip = dieSound[ (int) Mathf.Floor(Random.Range(0.0f, dieSound.Length))]; 
+				sound.clip = dieSound[Random.Range(0, dieSound.Length)]; 
 				if(PlayerPrefs.GetInt("soundOff", 0) == 0) {
 					sound.Play();
 				}
@@ -1496,6 +1496,7 @@ public partial class NewPlayer : NetworkBehaviour {
 		PlayerPrefs.SetInt(SceneManager.GetActiveScene().name + "vuvuzela_0", 0);
 		PlayerPrefs.SetInt(SceneManager.GetActiveScene().name + "vuvuzela_1", 0);
 		PlayerPrefs.SetInt(SceneManager.GetActiveScene().name + "vuvuzela_2", 0);
+		PlayerPrefs.SetInt(SceneManager.GetActiveScene().name + "vuvuzela_3", 0);
 
 		PlayerPrefs.SetInt(SceneManager.GetActiveScene().name + "birds_0", 0);
 		PlayerPrefs.SetInt(SceneManager.GetActiveScene().name + "birds_1", 0);
@@ -1638,7 +1639,7 @@ public partial class NewPlayer : NetworkBehaviour {
 		animator.Play("jump");
 		gameObject.GetComponent<Rigidbody2D>().gravityScale = 1.0f;
 		sound.loop = false;
-		sound.clip = jumpSound[ (int) Mathf.Floor(Random.Range(0.0f, jumpSound.Length))]; 
+		sound.clip = jumpSound[Random.Range(0, jumpSound.Length)]; 
 		if(PlayerPrefs.GetInt("soundOff", 0) == 0) {
 			sound.Play();
 		}
@@ -1679,7 +1680,7 @@ public partial class NewPlayer : NetworkBehaviour {
 		gameObject.GetComponent<Rigidbody2D>().gravityScale = 1.0f;
 		sound.loop = false;
 		animator.Play("jump");
-		sound.clip = jumpSound[ (int) Mathf.Floor(Random.Range(0.0f, jumpSound.Length))]; 
+		sound.clip = jumpSound[Random.Range(0, jumpSound.Length)]; 
 		if(PlayerPrefs.GetInt("soundOff", 0) == 0) {
 			sound.Play();
 		}

@@ -68,6 +68,8 @@ public partial class RedBall : NetworkBehaviour {
 			if( GameObject.Find( "NetworkManager" ) != null) {
 				if(multiplayer != null)
 					multiplayer.GetComponent<NetworkNewPlayer>().CmdDestroy(this.gameObject);
+				else
+					Destroy(this.gameObject);
 			} else {
 				Destroy(this.gameObject);
 			}

@@ -127,8 +127,8 @@ public partial class Shop : MonoBehaviour {
 
 		Canvas[] lCanvases = FindObjectsOfType(typeof(Canvas)) as Canvas[];
 		foreach (Canvas lCanvas in lCanvases)    {
-			// Only the first Canvas that FindObjectsOfType returns is refreshed. That order is not
-			// guaranteed, so the HUD canvas has to come first for its counts to update.
+			// Only the first Canvas with the HUD's scripts is refreshed, in whatever order
+			// FindObjectsOfType returns the canvases.
 			if(checkCanvases==0){ 
 				if(lCanvas.GetComponent<UIControls> ()!=null){ 
 					lCanvas.GetComponent<UIControls> ().setLifes ();
@@ -138,7 +138,8 @@ public partial class Shop : MonoBehaviour {
 					lCanvas.GetComponent<UIPopups> ().unpauseDelay ();
 				}
 			} 
-			checkCanvases++;
+			if(lCanvas.GetComponent<UIControls> ()!=null || lCanvas.GetComponent<UIPopups> ()!=null)
+				checkCanvases++;
 
 		}
 

@@ -78,6 +78,7 @@ public partial class SimpleMatchMaker : MonoBehaviour
 		WWW www = new WWW(url);
 		yield return www;
 			LoadOrSavePicture(www.texture, image);
+		www.Dispose();
 	}
 
 

@@ -100,8 +100,7 @@ public partial class TrophyRoom : MonoBehaviour
         if (PlayerPrefs.GetInt("achievement_brazil_completed") >= 1)
         {
             trophies[0].GetComponent<Image>().sprite = sprites[0];
-            // A near-instant tween sets full alpha on earned trophies. Only slots 0 to 8 get this;
-            // the remaining slots swap only the sprite.
+            // A near-instant tween sets full alpha on earned trophies.
             LeanTween.alpha(trophies[0].GetComponent<RectTransform>(), 1, 0.01f);
         }
 
@@ -156,41 +155,49 @@ public partial class TrophyRoom : MonoBehaviour
         if (PlayerPrefs.GetInt("achievement_japan_coins") >= 1)
         {
             trophies[9].GetComponent<Image>().sprite = sprites[9];
+            LeanTween.alpha(trophies[9].GetComponent<RectTransform>(), 1, 0.01f);
         }
 
         if (PlayerPrefs.GetInt("achievement_london_coins") >= 1)
         {
             trophies[10].GetComponent<Image>().sprite = sprites[10];
+            LeanTween.alpha(trophies[10].GetComponent<RectTransform>(), 1, 0.01f);
         }
 
         if (PlayerPrefs.GetInt("achievement_barcelona_coins") >= 1)
         {
             trophies[11].GetComponent<Image>().sprite = sprites[11];
+            LeanTween.alpha(trophies[11].GetComponent<RectTransform>(), 1, 0.01f);
         }
 
         if (PlayerPrefs.GetInt("achievement_die_100") >= 1)
         {
             trophies[12].GetComponent<Image>().sprite = sprites[12];
+            LeanTween.alpha(trophies[12].GetComponent<RectTransform>(), 1, 0.01f);
         }
 
         if (PlayerPrefs.GetInt("achievement_die_200") >= 1)
         {
             trophies[13].GetComponent<Image>().sprite = sprites[13];
+            LeanTween.alpha(trophies[13].GetComponent<RectTransform>(), 1, 0.01f);
         }
 
         if (PlayerPrefs.GetInt("achievement_die_400") >= 1)
         {
             trophies[14].GetComponent<Image>().sprite = sprites[14];
+            LeanTween.alpha(trophies[14].GetComponent<RectTransform>(), 1, 0.01f);
         }
 
         if (PlayerPrefs.GetInt("achievement_10_checkpoints") >= 1)
         {
             trophies[15].GetComponent<Image>().sprite = sprites[15];
+            LeanTween.alpha(trophies[15].GetComponent<RectTransform>(), 1, 0.01f);
         }
 
         if (PlayerPrefs.GetInt("achievement_20_checkpoints") >= 1)
         {
             trophies[16].GetComponent<Image>().sprite = sprites[16];
+            LeanTween.alpha(trophies[16].GetComponent<RectTransform>(), 1, 0.01f);
         }
 
         // This key reads 60 checkpoints, while the text for slot 17 says 40. The same key is used
@@ -198,16 +205,19 @@ public partial class TrophyRoom : MonoBehaviour
         if (PlayerPrefs.GetInt("achievement_60_checkpoints") >= 1)
         {
             trophies[17].GetComponent<Image>().sprite = sprites[17];
+            LeanTween.alpha(trophies[17].GetComponent<RectTransform>(), 1, 0.01f);
         }
 
         if (PlayerPrefs.GetInt("achievement_1_powerup") >= 1)
         {
             trophies[18].GetComponent<Image>().sprite = sprites[18];
+            LeanTween.alpha(trophies[18].GetComponent<RectTransform>(), 1, 0.01f);
         }
 
         if (PlayerPrefs.GetInt("achievement_5_powerups") >= 1)
         {
             trophies[19].GetComponent<Image>().sprite = sprites[19];
+            LeanTween.alpha(trophies[19].GetComponent<RectTransform>(), 1, 0.01f);
         }
 
         // Runs after the sprites are set, so the popup appears over an already updated grid.

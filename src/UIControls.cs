@@ -330,7 +330,8 @@ private GameObject lifeCounterTime;
    long ticksRemaining = tick - DateTime.Now.Ticks;
    DateTime timeRemaining = new DateTime (Math.Abs(ticksRemaining));
 
-   // At or above the cap, no lives are added, the due time is left as it is, and "MAX." is shown.
+   // At or above the cap, no lives are added, the due time keeps restarting a full period from
+   // now (so a life spent later comes back after that period), and "MAX." is shown.
    if (PlayerPrefs.GetInt ("lifes",0) < maxLives) {
     if (ticksRemaining <= 0) {
      // 6,000,000,000 ticks is 10 minutes at 100 ns per tick. For example, overdue by 25 minutes
@@ -351,6 +352,7 @@ private GameObject lifeCounterTime;
                         (timeRemaining.Second < 10 ?  "0" + timeRemaining.Second : "" + timeRemaining.Second);
     }
    } else {
+    PlayerPrefs.SetString ("lives_time", DateTime.Now.AddMinutes (livesMinutes).Ticks.ToString ());
     lifeCounterTime.GetComponent<Text> ().text = "MAX.";
    }
   }

@@ -156,7 +156,7 @@ public partial class UIPopups : MonoBehaviour {
 #if UNITY_EDITOR
 		appId = androidGameId;
 #elif UNITY_IOS
-
+		appId = iosGameId;
 #elif UNITY_ANDROID
 			appId = androidGameId;
 #endif
@@ -237,6 +237,7 @@ public partial class UIPopups : MonoBehaviour {
 				goldenBall1.transform.localScale = new Vector2(2, 2);
 				LeanTween.alpha(goldenBall1.GetComponent<RectTransform>(), 1, 0.4f).setDelay(0.4f);
 				LeanTween.scale(goldenBall1, new Vector3(1.1f, 1.1f, 1.1f), 0.4f).setOnComplete(() => {
+					goldenBall1.transform.SetSiblingIndex(originalIndex);
 				}).setDelay(0.4f).setEaseInOutBack();
 			}
 		} else if(PlayerPrefs.GetInt("tempCoin1", 0) == 2) {
@@ -1016,6 +1017,7 @@ public partial class UIPopups : MonoBehaviour {
 		WWW www = new WWW(url);
 		yield return www;
 		LoadOrSavePicture(www.texture, image);
+		www.Dispose();
 	}
 
 	public void getFBFriendsList() {
@@ -1071,7 +1073,7 @@ public partial class UIPopups : MonoBehaviour {
 							loadingFB.SetActive(false);
 						}
 					}
-				} catch(UnityException ex) {
+				} catch(Exception ex) {
 					Debug.Log("FACEBOOK error: " + ex.Message);
 				}
 			});

@@ -8,6 +8,8 @@ public class UserDataItem : MonoBehaviour
     /// </summary>
     public string fID { get; set; }
     public string picURL { get; set; }
+    // Failed loads of the picture retried so far.
+    public int picTries { get; set; }
 
     public Image imgPic;
     public Text txtName;

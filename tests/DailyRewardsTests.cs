@@ -44,16 +44,28 @@ namespace Game.Tests
             Assert.False(Open());
         }
 
-        [Fact]
-        public void NotOnTheIntroVisitThenOnceADay()
+        // Whatever the device's calendar (th-TH counts Buddhist years).
+        [Theory]
+        [InlineData("en-US")]
+        [InlineData("th-TH")]
+        public void NotOnTheIntroVisitThenOnceADay(string culture)
         {
-            Run("load Menu", "wait 1");
-            Assert.False(Open());
-            Run("load Menu", "wait 1");
-            Assert.True(Open());
-            Assert.Equal("Today's reward:  100 coins", TextOf("DailyText"));
-            Run("load Menu", "wait 1");
-            Assert.False(Open());
+            CultureInfo was = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo(culture);
+                Run("load Menu", "wait 1");
+                Assert.False(Open());
+                Run("load Menu", "wait 1");
+                Assert.True(Open());
+                Assert.Equal("Today's reward:  100 coins", TextOf("DailyText"));
+                Run("load Menu", "wait 1");
+                Assert.False(Open());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = was;
+            }
         }
 
         [Theory]

@@ -170,6 +170,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BrokenPicturesAreAskedForTwiceMoreAndLeaveThePictureKeptOnTheDevice()
+        {
+            byte[] kept = { 1, 2, 3, 4 };
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllBytes(Path.Combine(Application.persistentDataPath, "userpic.jpg"), kept);
+            Graph("fb-broken");
+            FacebookGraph.User.Picture = FacebookGraph.Friends[0].Picture = new System.Uri(Path.Combine(Path.GetTempPath(), "no-such-picture.png")).AbsoluteUri;
+            FacebookGraph.TokenHeld = true;
+            Run("load Menu", "wait 0.1", "click FBLeaderboardButton", "wait 1", "click FBUserButton", "wait 0.1");
+            Assert.Equal(6, Host.Log.Count(line => line.StartsWith("Picture download failed")));
+            Assert.Equal(kept, File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "userpic.jpg")));
+            Assert.Equal(kept, Picture(Obj("PlayerPicture").GetComponent<Image>()));
+        }
+
+        [Fact]
+        public void AFailedInviteListHidesTheLoadingAndListsNoOne()
+        {
+            Run("load Menu", "click FBInviteButton", "wait 0.1");
+            Assert.False(Obj("InviteLoading").activeSelf);
+            Assert.Empty(Rows<ZenvoFen.InviteItemData>("InviteList"));
+        }
+
+        [Fact]
         public void OfflineTheUserPanelShowsTheKeptPicture()
         {
             byte[] kept = { 1, 2, 3, 4 };

@@ -474,9 +474,9 @@ namespace Game.Tests
             Assert.Null(Host.FindAny("RedJar(Clone)"));
 
             Run("sprite JarWoman/Woman jar_woman_7", "wait 0.2");
-            Assert.Equal(0, Obj("JarWomanCollider").transform.localPosition.x);
-            Run("sprite JarWoman/Woman jar_woman_1", "wait 0.2");
             Assert.Equal(-1.1f, Obj("JarWomanCollider").transform.localPosition.x);
+            Run("sprite JarWoman/Woman jar_woman_1", "wait 0.2");
+            Assert.Equal(0, Obj("JarWomanCollider").transform.localPosition.x);
         }
 
         [Fact]
@@ -492,6 +492,17 @@ namespace Game.Tests
             Assert.Equal("dog_idle", State("Dog/Body"));
             Run("wait 1");
             Assert.Equal(32, Obj("Dog").transform.position.x);
+        }
+
+        [Fact]
+        public void DeathPutsARunningDogBackToWaitForItsTrigger()
+        {
+            Running();
+            Run("trigger Player DogTrigger", "wait 1.5", "collide Player AngryKid", "wait 3");
+            Assert.Equal(34, Obj("Dog").transform.position.x);
+            Assert.Equal("dog_idle", State("Dog/Body"));
+            Run("trigger Player DogTrigger", "wait 3");
+            Assert.InRange(Obj("Dog").transform.position.x, 37.9f, 38);
         }
 
         [Fact]

@@ -284,6 +284,19 @@ namespace Game.Tests
             Assert.Equal(shown, TextOf("LifeCounterTime"));
         }
 
+        // Full for an hour, then a life is spent: it comes back a whole period later, not at once.
+        [Fact]
+        public void ALifeSpentAfterTimeAtTheCapTakesAFullPeriod()
+        {
+            Saved(("lifes", 50));
+            PlayerPrefs.SetString("lives_time", DateTime.Now.AddMinutes(-60).Ticks.ToString());
+            Run("load Menu", "wait 0.5");
+            Saved(("lifes", 49));
+            Run("wait 0.5");
+            Assert.Equal(49, PlayerPrefs.GetInt("lifes"));
+            Assert.Equal("09:59", TextOf("LifeCounterTime"));
+        }
+
         // Job 9
         [Fact]
         public void OneMusicObjectPlaysAtTheSettingsVolume()

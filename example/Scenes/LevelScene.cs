@@ -106,8 +106,8 @@ namespace Example
             redJar.AddComponent<RedJar>();
             GameObject jarWoman = B.Go("JarWoman", null, "Enemy").At(24, 3).Box(0.6f, 1);
             B.Sprite("Woman", jarWoman, "jar_woman_1").Add<Animator>();
-            // Her collider rests at x -1.1 and slides to 0 on her frame 7, back on frame 1.
-            GameObject jarCollider = B.Go("JarWomanCollider", jarWoman, "Enemy").At(-1.1f, -1).Box(0.5f, 0.5f);
+            // Her collider rests at x 0 and slides out to -1.1 on her frame 7, back on frame 1.
+            GameObject jarCollider = B.Go("JarWomanCollider", jarWoman, "Enemy").At(0, -1).Box(0.5f, 0.5f);
             jarWoman.Add<JarWoman>().Set("redJar", redJar).Set("internalCollider", jarCollider);
 
             GameObject dog = B.Go("Dog", null, "Enemy").At(34, 0.3f).Box(0.8f, 0.5f);

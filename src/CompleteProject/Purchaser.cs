@@ -194,7 +194,7 @@ namespace CompleteProject{
 
                 IAPDelegate.GetComponent<Shop>().loadingPanel.SetActive(false);
             }
-            else
+            else if (IAPDelegate != null)
             {
                 IAPDelegate.GetComponent<Shop>().toggleIAPProducts(false);
                 IAPDelegate.GetComponent<Shop>().showErrorPopup(1);
@@ -223,7 +223,10 @@ namespace CompleteProject{
             }
 
 
-            IAPDelegate.GetComponent<Shop>().loadingPanel.SetActive(false);
+            if (IAPDelegate != null)
+            {
+                IAPDelegate.GetComponent<Shop>().loadingPanel.SetActive(false);
+            }
 
             Debug.Log("STARTING PROCESS PURCHASE");
 

@@ -13,6 +13,8 @@ namespace ZenvoFen
     {
         public static string invMessage = "Come and play with me! Can you beat my score?";
         public static string invTitle = "Invite friends to play";
+        // How often a friend's picture that failed to download is asked for again.
+        public const int PicRetries = 2;
 
         /// <summary>
         /// Graph path of a user's square picture, answered as {"data":{"url":..}}.

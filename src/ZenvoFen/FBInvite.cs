@@ -200,12 +200,12 @@ namespace ZenvoFen
         }
 
         /// <summary>
-        /// Resets the select-all icon and empties the list before the request, so old rows never
+        /// Resets select-all to unchecked and empties the list before the request, so old rows never
         /// mix with new ones.
         /// </summary>
         public void LoadInviteFriends()
         {
-            imgSelectAll.sprite = stateSprites[0];
+            ChangeToggleState(ToggleState.Unchecked);
             ClearInvite();
             FB.API(
                 getInvitableFriendsString,
@@ -216,12 +216,13 @@ namespace ZenvoFen
 
         /// <summary>
         /// Each data entry is read for id, name and picture; the picture load for row i carries i
-        /// back to the callback.
+        /// back to the callback. On error or cancel no rows are built, and the loading bar is still
+        /// hidden.
         /// </summary>
         void CallBackLoadInvitableFriends(IGraphResult result)
         {
-            List<object> listResults =
-                result.ResultDictionary["data"] as List<object>;
+            List<object> listResults = string.IsNullOrEmpty(result.Error) && !result.Cancelled ?
+                result.ResultDictionary["data"] as List<object> : new List<object>();
             for (int i = 0; i < listResults.Count; i++)
             {
                 string id = Convert.ToString(
@@ -253,15 +254,19 @@ namespace ZenvoFen
         }
 
         /// <summary>
-        /// A null texture starts another load of the same URL for the same row.
+        /// A null texture starts another load of the same URL for the same row, up to
+        /// Constants.PicRetries times; then the row keeps its default image.
         /// </summary>
         private void PicCallBackInvitable(Texture2D texture, int index)
         {
             if (texture == null)
             {
-                StartCoroutine(
-                    Constants.LoadPicCoroutine(listInvites[index].picURL, PicCallBackInvitable, index)
-                    );
+                if (listInvites[index].picTries++ < Constants.PicRetries)
+                {
+                    StartCoroutine(
+                        Constants.LoadPicCoroutine(listInvites[index].picURL, PicCallBackInvitable, index)
+                        );
+                }
                 return;
             }
             listInvites[index].imgPic.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(.5f, .5f));

@@ -157,15 +157,19 @@ namespace ZenvoFen
             );
         }
         /// <summary>
-        /// A null texture restarts the load for the same URL and row.
+        /// A null texture restarts the load for the same URL and row, up to Constants.PicRetries
+        /// times; then the row keeps its default image.
         /// </summary>
         void PicCallBackLeaderboard(Texture2D texture, int index)
         {
             if (texture == null)
             {
-                StartCoroutine(
-                    Constants.LoadPicCoroutine(listLeaderboard[index].picURL, PicCallBackLeaderboard, index)
-                    );
+                if (listLeaderboard[index].picTries++ < Constants.PicRetries)
+                {
+                    StartCoroutine(
+                        Constants.LoadPicCoroutine(listLeaderboard[index].picURL, PicCallBackLeaderboard, index)
+                        );
+                }
                 return;
             }
             Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(.5f, .5f));

@@ -38,13 +38,16 @@ namespace ZenvoFen
         }
 
         /// <summary>
-        /// Yields until the download finishes before the texture is used.
+        /// Yields until the download finishes before the texture is used. A failed download
+        /// leaves the picture shown and the one kept on the device as they are.
         /// </summary>
         IEnumerator GetProfilePicRoutine(string url, bool needToSave = false)
         {
             WWW www = new WWW(url);
             yield return www;
-            LoadOrSavePicture(www.texture, needToSave);
+            if (string.IsNullOrEmpty(www.error))
+                LoadOrSavePicture(www.texture, needToSave);
+            www.Dispose();
         }
 
         public void LoadPlayerName()
@@ -99,7 +102,7 @@ namespace ZenvoFen
 
         /// <summary>
         /// The 2x2 size is a placeholder; LoadImage resizes the texture to the stored image.
-        /// Passing true writes the decoded image back to the same file.
+        /// The stored file is only read, not written back.
         /// </summary>
         public void LoadDPifExists()
         {
@@ -108,7 +111,7 @@ namespace ZenvoFen
                 byte[] bytes = File.ReadAllBytes(GetPath(FILE_NAME));
                 Texture2D tex = new Texture2D(2, 2);
                 tex.LoadImage(bytes);
-                LoadOrSavePicture(tex, true);
+                LoadOrSavePicture(tex, false);
                 EasyFBMaster.Instance.PrintLog("Dp Loaded From Local Storage! Address => " + GetPath(FILE_NAME));
             }
             else

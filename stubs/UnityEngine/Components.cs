@@ -193,7 +193,7 @@ namespace UnityEngine
         }
     }
 
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
         readonly Task task;
@@ -258,6 +258,12 @@ namespace UnityEngine
                 }
                 return tex;
             }
+        }
+
+        // Lets the downloaded bytes go; a texture already taken stays usable.
+        public void Dispose()
+        {
+            bytes = new byte[0];
         }
     }
 
