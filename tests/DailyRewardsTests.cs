@@ -1,4 +1,4 @@
-// The daily rewards (scene DailyRewards on top of the map): job 7 of issue 7, then its rules.
+// The daily rewards (scene DailyRewards on top of the map): the day's rewards, then their rules.
 using System;
 using System.Globalization;
 using System.Linq;

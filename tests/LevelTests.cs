@@ -1,5 +1,5 @@
-// Playing a level (Level1..Level33): one test a job of the level, then the rules they rest on,
-// driven by the commands a player types (and the host's contacts, sprite frames and moves).
+// Playing a level (Level1..Level33): one test for each thing a player does there, then the rules
+// they rest on, driven by the commands a player types (and the host's contacts, sprite frames and moves).
 using System;
 using Facebook.Unity;
 using UnityEngine;
@@ -53,7 +53,6 @@ namespace Game.Tests
             Run("wait 3.3", "wait 1", "sprite Player/Sprite boy_kick_10");
         }
 
-        // Job 1.
         [Fact]
         public void InfoButtonStartsTheRunAfterTheOpeningAndTheNewElements()
         {
@@ -79,7 +78,6 @@ namespace Game.Tests
             Assert.False(Obj("NewEnemyPanel").activeSelf);
         }
 
-        // Job 2.
         [Fact]
         public void TouchesJumpLandWallJumpSlideAndRunJump()
         {
@@ -126,7 +124,6 @@ namespace Game.Tests
             Assert.Equal(0, Obj("ManholeCover").transform.position.y);
         }
 
-        // Job 3.
         [Fact]
         public void EnemySpendsALifeAndTheRunRestartsAtTheStart()
         {
@@ -173,7 +170,6 @@ namespace Game.Tests
             Assert.Equal(x, Obj("NoLifesPopup/WatchVideo").GetComponent<RectTransform>().anchoredPosition.x);
         }
 
-        // Job 4.
         [Fact]
         public void InvincibleMakesEnemiesTriggersForFifteenSeconds()
         {
@@ -260,7 +256,6 @@ namespace Game.Tests
             Assert.Equal(new Vector2(200, 105), panel.anchoredPosition);
         }
 
-        // Job 5.
         [Fact]
         public void GoldenBallLightsTheNextCounterSlotAndIsMarkedForTheRun()
         {
@@ -284,7 +279,6 @@ namespace Game.Tests
             Assert.Equal(0, Pref("Level1goldenball_0"));
         }
 
-        // Job 6.
         [Fact]
         public void GoalKicksTheBallAndTheVictoryPopupCountsTheReward()
         {
@@ -374,7 +368,6 @@ namespace Game.Tests
             Assert.Equal(0, Pref("achievement_japan_coins"));
         }
 
-        // Job 7.
         [Fact]
         public void CheckpointVideoStoresTheCheckpointAndThePickupsOfTheRun()
         {
@@ -453,7 +446,6 @@ namespace Game.Tests
             Assert.Null(Host.FindAny("CheckpointBubble"));
         }
 
-        // Job 8.
         [Fact]
         public void KidKicksRedBallsAndJarWomanThrowsJarsThatBreakOnWhatTheyHit()
         {
@@ -546,7 +538,6 @@ namespace Game.Tests
             Assert.True(Collider("Vuvuzela").enabled);
         }
 
-        // Job 9.
         [Fact]
         public void NoLivesVideoGivesThreeLives()
         {
@@ -571,7 +562,6 @@ namespace Game.Tests
             Assert.Equal("Menu", Scene());
         }
 
-        // Job 10.
         [Fact]
         public void PauseHoldsTheGameAndResumeOrEscapeLeave()
         {
@@ -628,7 +618,6 @@ namespace Game.Tests
             Assert.Equal(1, Pref("afterTutorial"));
         }
 
-        // Job 11.
         [Fact]
         public void ScreenshotIsSharedWithItsText()
         {
@@ -653,7 +642,6 @@ namespace Game.Tests
             Assert.Single(FacebookGraph.Queries, q => q.Contains("me?fields"));
         }
 
-        // Job 12.
         [Fact]
         public void RivalHoodBoxAcceptsOnlyANumber()
         {

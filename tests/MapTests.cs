@@ -1,4 +1,4 @@
-// The world map (scene Menu): one test a job of issue 7, then the rules those jobs rest on.
+// The world map (scene Menu): one test for each thing a player does there, then the rules those rest on.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -37,7 +37,6 @@ namespace Game.Tests
             return Enumerable.Range(2, 3).Count(i => Obj("Node" + node).transform.GetChild(i).gameObject.activeSelf);
         }
 
-        // Job 1
         [Fact]
         public void MapOpensOnTheSavedProgress()
         {
@@ -77,7 +76,6 @@ namespace Game.Tests
             Assert.Equal("Cover", Scene());
         }
 
-        // Job 2
         [Fact]
         public void RunnerWalksNodeByNodeThenOpensTheLevel()
         {
@@ -126,7 +124,6 @@ namespace Game.Tests
             Assert.Equal("Level1", Scene());
         }
 
-        // Job 3
         [Fact]
         public void FirstVisitStepsThroughTheIntroThenTheTutorial()
         {
@@ -151,7 +148,6 @@ namespace Game.Tests
             Assert.False(Obj("IntroPanel").activeSelf);
         }
 
-        // Job 4
         [Fact]
         public void PendingAchievementsShowOneAfterAnother()
         {
@@ -168,7 +164,6 @@ namespace Game.Tests
             Assert.Equal(2, PlayerPrefs.GetInt("achievement_3_levels_show"));
         }
 
-        // Job 5
         [Fact]
         public void JapanPopupThenTheRunnerCrossesToNode16()
         {
@@ -199,7 +194,6 @@ namespace Game.Tests
             Assert.Equal("Untouchable", TextOf("AchievementPopup/Title"));
         }
 
-        // Job 6
         [Fact]
         public void BackToCoverKeepsTheMusicPlaying()
         {
@@ -257,7 +251,6 @@ namespace Game.Tests
             Assert.Equal(dragged, content.anchoredPosition.x);
         }
 
-        // Job 8
         [Fact]
         public void LivesComeBackWhileAwayAndTheDeveloperButtonAddsTen()
         {
@@ -297,7 +290,6 @@ namespace Game.Tests
             Assert.Equal("09:59", TextOf("LifeCounterTime"));
         }
 
-        // Job 9
         [Fact]
         public void OneMusicObjectPlaysAtTheSettingsVolume()
         {
@@ -313,7 +305,6 @@ namespace Game.Tests
             Assert.Equal(0f, music.volume);
         }
 
-        // Job 10
         [Theory]
         [InlineData("en-US", "coming_soon_en")]
         [InlineData("ja-JP", "coming_soon_ja")]

@@ -1,4 +1,4 @@
-// The tutorials (Tutorial1..Tutorial3, from the cover's tutorial button): one test for the job,
+// The tutorials (Tutorial1..Tutorial3, from the cover's tutorial button): one test for a whole run,
 // then the rules it rests on, driven by the commands a player types.
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -15,7 +15,7 @@ namespace Game.Tests
 
         static Vector2 Panel => Obj("Tutorial").GetComponent<RectTransform>().anchoredPosition;
 
-        // Job 5: frozen until the first tap, the steps as the player passes them, the popup at the
+        // Frozen until the first tap, the steps as the player passes them, the popup at the
         // end and on to the next tutorial.
         [Fact]
         public void TutorialFreezesUntilTheTapShowsItsStepsAndLeadsToTheNext()

@@ -1,4 +1,4 @@
-// Stand-in for the Facebook service's data (sign-in and social service, plain stand-in): the
+// Stand-in for the Facebook service's data: the
 // in-memory graph that the Facebook.Unity stand-in (FB.cs) answers from. The example or a test fills
 // it, in code or from a JSON file (Load), and reads what the game sent (Sent, Queries). Host.Reset
 // empties it. JSON file shape (every key optional):

@@ -1,4 +1,4 @@
-// Stand-in for the game's score server (a game's server, plain stand-in): a small HTTP server on
+// Stand-in for the game's score server: a small HTTP server on
 // 127.0.0.1 that keeps, in memory, each player's best posted score and highest unlocked level.
 // Start() picks a free port and returns the base URL ("http://127.0.0.1:PORT/"); Stop() ends it.
 // Endpoints (parameters in the query string):

@@ -1,5 +1,5 @@
 // Stand-in for the Spine runtime: only the type names that src/Spine's interfaces mention, with no
-// members. No job uses them.
+// members. Nothing in the game creates or calls them.
 namespace Spine
 {
     public class Skin
