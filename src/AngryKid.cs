@@ -26,11 +26,11 @@ public partial class AngryKid : NetworkBehaviour {
 			{
 				// With a network manager present the server spawns the ball so every client sees
 				// it. True for a positive scale means the ball moves left.
-				Cmd_InstantiateRedBall(this.gameObject.transform.localScale.x>0, new Vector3(redBallPosition.x, redBallPosition.y, redBallPosition.z), slowMultiply);
+				Cmd_InstantiateRedBall(this.gameObject.transform.localScale.x>0, redBallPosition, slowMultiply);
 			}
 			else
 			{
-				RedBall redBall2 = Instantiate(redBall, redBallPosition, Quaternion.identity) as RedBall;
+				RedBall redBall2 = Instantiate(redBall, redBallPosition, Quaternion.identity);
 				redBall2.direction = this.gameObject.transform.localScale.x>0?-1:1;
 				redBall2.slowMultiply = slowMultiply;
 				redBall2.initialPosition = redBallPosition;
@@ -48,7 +48,7 @@ public partial class AngryKid : NetworkBehaviour {
 	/// </summary>
 	[Command]
 	public void Cmd_InstantiateRedBall(bool direction, Vector3 auxRedBallPosition, float auxSlowMultiply){
-		RedBall redBall2 = Instantiate(redBall, auxRedBallPosition, Quaternion.identity) as RedBall;
+		RedBall redBall2 = Instantiate(redBall, auxRedBallPosition, Quaternion.identity);
 		redBall2.direction = direction?-1:1;
 		redBall2.slowMultiply = auxSlowMultiply;
 		redBall2.initialPosition = new Vector3(auxRedBallPosition.x, auxRedBallPosition.y, -2);

@@ -69,7 +69,7 @@ public partial class Map : MonoBehaviour {
 	private IEnumerator FacebookImage(string url, GameObject go) {
 		WWW www = new WWW(url);
 		yield return www;
-		go.GetComponent<RawImage>().texture = www.texture as Texture;
+		go.GetComponent<RawImage>().texture = www.texture;
 		www.Dispose();
 	}
 

@@ -4,7 +4,7 @@ public class MapMusic : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		bool isMusicOn = PlayerPrefs.GetInt ("musicOff", 0) == 0 ? true : false;
+		bool isMusicOn = PlayerPrefs.GetInt ("musicOff", 0) == 0;
 
 		// Only the first music object survives; a later duplicate destroys itself so tracks do not
 		// stack across scene loads.

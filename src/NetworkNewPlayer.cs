@@ -842,7 +842,7 @@ public class NetworkNewPlayer : NewPlayer
 			kicked = true;
 			if (kicks < 5) 
 			{
-				BallGoal aux = Instantiate (ballGoal, new Vector3 (gameObject.transform.position.x + 0.4f * (gameObject.transform.position.x < GameObject.Find ("Goal").transform.position.x ? 1 : -1), gameObject.transform.position.y - 0.06f, -9.58f), Quaternion.identity) as BallGoal;
+				BallGoal aux = Instantiate (ballGoal, new Vector3 (gameObject.transform.position.x + 0.4f * (gameObject.transform.position.x < GameObject.Find ("Goal").transform.position.x ? 1 : -1), gameObject.transform.position.y - 0.06f, -9.58f), Quaternion.identity);
 				aux.direction = gameObject.transform.GetChild (1).localScale.x > 0 ? 1 : -1;
 				aux.newX = gameObject.transform.position.x + 2.5f * aux.direction;
 				aux.initialPosition = new Vector3 (gameObject.transform.position.x + 0.4f * aux.direction, gameObject.transform.position.y - 0.06f, -9.58f);
@@ -850,7 +850,7 @@ public class NetworkNewPlayer : NewPlayer
 			} 
 			else if (kicks < 10) 
 			{
-				BallGoal aux = Instantiate (ballGoal, new Vector3 (gameObject.transform.position.x + 0.4f * (gameObject.transform.position.x < GameObject.Find ("Goal").transform.position.x ? 1 : -1), gameObject.transform.position.y - 0.06f, -9.58f), Quaternion.identity) as BallGoal;
+				BallGoal aux = Instantiate (ballGoal, new Vector3 (gameObject.transform.position.x + 0.4f * (gameObject.transform.position.x < GameObject.Find ("Goal").transform.position.x ? 1 : -1), gameObject.transform.position.y - 0.06f, -9.58f), Quaternion.identity);
 				aux.direction = gameObject.transform.GetChild (1).localScale.x > 0 ? 1 : -1;
 				aux.newX = gameObject.transform.position.x + 2.5f * aux.direction;
 				aux.initialPosition = new Vector3 (gameObject.transform.position.x + 0.4f * aux.direction, gameObject.transform.position.y - 0.06f, -9.58f);
@@ -858,7 +858,7 @@ public class NetworkNewPlayer : NewPlayer
 			} 
 			else if (kicks < 15) 
 			{
-				BallGoal aux = Instantiate (ballGoal, new Vector3 (gameObject.transform.position.x + 0.4f * (gameObject.transform.position.x < GameObject.Find ("Goal").transform.position.x ? 1 : -1), gameObject.transform.position.y - 0.06f, -9.58f), Quaternion.identity) as BallGoal;
+				BallGoal aux = Instantiate (ballGoal, new Vector3 (gameObject.transform.position.x + 0.4f * (gameObject.transform.position.x < GameObject.Find ("Goal").transform.position.x ? 1 : -1), gameObject.transform.position.y - 0.06f, -9.58f), Quaternion.identity);
 				aux.direction = gameObject.transform.GetChild (1).localScale.x > 0 ? 1 : -1;
 				aux.newX = gameObject.transform.position.x + 1.5f * aux.direction;
 				aux.initialPosition = new Vector3 (gameObject.transform.position.x + 0.4f * aux.direction, gameObject.transform.position.y - 0.06f, -9.58f);
@@ -866,7 +866,7 @@ public class NetworkNewPlayer : NewPlayer
 			} 
 			else 
 			{
-				BallGoal aux = Instantiate (ballGoal, new Vector3 (gameObject.transform.position.x + 0.4f * (gameObject.transform.position.x < GameObject.Find ("Goal").transform.position.x ? 1 : -1), gameObject.transform.position.y - 0.06f, -9.58f), Quaternion.identity) as BallGoal;
+				BallGoal aux = Instantiate (ballGoal, new Vector3 (gameObject.transform.position.x + 0.4f * (gameObject.transform.position.x < GameObject.Find ("Goal").transform.position.x ? 1 : -1), gameObject.transform.position.y - 0.06f, -9.58f), Quaternion.identity);
 				aux.direction = gameObject.transform.GetChild (1).localScale.x > 0 ? 1 : -1;
 				aux.newX = gameObject.transform.position.x + 1.5f * aux.direction;
 				aux.initialPosition = new Vector3 (gameObject.transform.position.x + 0.4f * aux.direction, gameObject.transform.position.y - 0.06f, -9.58f);

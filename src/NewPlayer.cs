@@ -136,7 +136,7 @@ public partial class NewPlayer : NetworkBehaviour {
 		}
 
 		if(powerUps != null) {
-			LeanTween.move(powerUps.GetComponent<RectTransform>(), (Vector3) new Vector2(200.0f, 105.0f), 0.05f);
+			LeanTween.move(powerUps.GetComponent<RectTransform>(), new Vector2(200.0f, 105.0f), 0.05f);
 		}
 		jumpSpeed = 395.0f;
 		speed = 190.0f;
@@ -1022,25 +1022,25 @@ public partial class NewPlayer : NetworkBehaviour {
 	    	// the ball 2.5 units and 10 or more send it 1.5 units. The spawn offset of 0.4 faces
 	    	// the goal, while newX follows the sprite's facing.
 	    	if(kicks < 5) {
-				BallGoal b = Instantiate(ballGoal, new Vector3(gameObject.transform.position.x + 0.4f * (gameObject.transform.position.x < GameObject.Find("Goal").transform.position.x ? 1 : -1), gameObject.transform.position.y - 0.06f, -9.58f), Quaternion.identity) as BallGoal;
+				BallGoal b = Instantiate(ballGoal, new Vector3(gameObject.transform.position.x + 0.4f * (gameObject.transform.position.x < GameObject.Find("Goal").transform.position.x ? 1 : -1), gameObject.transform.position.y - 0.06f, -9.58f), Quaternion.identity);
 				b.direction = (gameObject.transform.GetChild(1).localScale.x > 0 ? 1 : -1);
 				b.newX = gameObject.transform.position.x + 2.5f * b.direction;
 				b.initialPosition = new Vector3(gameObject.transform.position.x + 0.4f * b.direction, gameObject.transform.position.y - 0.06f, -9.58f);
 				b.StartKick();
 			} else if(kicks < 10) {
-				BallGoal b = Instantiate(ballGoal, new Vector3(gameObject.transform.position.x + 0.4f * (gameObject.transform.position.x < GameObject.Find("Goal").transform.position.x ? 1 : -1), gameObject.transform.position.y - 0.06f, -9.58f), Quaternion.identity) as BallGoal;
+				BallGoal b = Instantiate(ballGoal, new Vector3(gameObject.transform.position.x + 0.4f * (gameObject.transform.position.x < GameObject.Find("Goal").transform.position.x ? 1 : -1), gameObject.transform.position.y - 0.06f, -9.58f), Quaternion.identity);
 				b.direction = (gameObject.transform.GetChild(1).localScale.x > 0 ? 1 : -1);
 				b.newX = gameObject.transform.position.x + 2.5f * b.direction;
 				b.initialPosition = new Vector3(gameObject.transform.position.x + 0.4f * b.direction, gameObject.transform.position.y - 0.06f, -9.58f);
 				b.StartKick();
 			} else if(kicks < 15) {
-				BallGoal b = Instantiate(ballGoal, new Vector3(gameObject.transform.position.x + 0.4f * (gameObject.transform.position.x < GameObject.Find("Goal").transform.position.x ? 1 : -1), gameObject.transform.position.y - 0.06f, -9.58f), Quaternion.identity) as BallGoal;
+				BallGoal b = Instantiate(ballGoal, new Vector3(gameObject.transform.position.x + 0.4f * (gameObject.transform.position.x < GameObject.Find("Goal").transform.position.x ? 1 : -1), gameObject.transform.position.y - 0.06f, -9.58f), Quaternion.identity);
 				b.direction = (gameObject.transform.GetChild(1).localScale.x > 0 ? 1 : -1);
 				b.newX = gameObject.transform.position.x + 1.5f * b.direction;
 				b.initialPosition = new Vector3(gameObject.transform.position.x + 0.4f * b.direction, gameObject.transform.position.y - 0.06f, -9.58f);
 				b.StartKick();
 			} else {
-				BallGoal b = Instantiate(ballGoal, new Vector3(gameObject.transform.position.x + 0.4f * (gameObject.transform.position.x < GameObject.Find("Goal").transform.position.x ? 1 : -1), gameObject.transform.position.y - 0.06f, -9.58f), Quaternion.identity) as BallGoal;
+				BallGoal b = Instantiate(ballGoal, new Vector3(gameObject.transform.position.x + 0.4f * (gameObject.transform.position.x < GameObject.Find("Goal").transform.position.x ? 1 : -1), gameObject.transform.position.y - 0.06f, -9.58f), Quaternion.identity);
 				b.direction = (gameObject.transform.GetChild(1).localScale.x > 0 ? 1 : -1);
 				b.newX = gameObject.transform.position.x + 1.5f * b.direction;
 				b.initialPosition = new Vector3(gameObject.transform.position.x + 0.4f * b.direction, gameObject.transform.position.y - 0.06f, -9.58f);
@@ -1048,7 +1048,7 @@ public partial class NewPlayer : NetworkBehaviour {
 			}
 
 			if(GameObject.Find("Tutorial") != null) {
-				LeanTween.move(GameObject.Find("Tutorial").GetComponent<RectTransform>(), (Vector3) new Vector2(-80f, 1000.0f), 0.6f).setDelay(0.1f).setEaseInOutBack().setUseEstimatedTime(true);
+				LeanTween.move(GameObject.Find("Tutorial").GetComponent<RectTransform>(), new Vector2(-80f, 1000.0f), 0.6f).setDelay(0.1f).setEaseInOutBack().setUseEstimatedTime(true);
 				LeanTween.alpha(GameObject.Find("TutorialText").GetComponent<RectTransform>(), 0.0f, 0.4f);
 				LeanTween.alpha(GameObject.Find("TutorialImage").GetComponent<RectTransform>(), 0.0f, 0.4f);
 				LeanTween.alpha(GameObject.Find("TutorialImageJump").GetComponent<RectTransform>(), 0.0f, 0.4f);
@@ -1857,7 +1857,7 @@ public partial class NewPlayer : NetworkBehaviour {
 
 			// Showing moves the panel to x -320 and hiding moves it to x 200. Awake snaps it to
 			// the hidden position.
-			LeanTween.move(powerUps.GetComponent<RectTransform>(), (Vector3) new Vector2(-320f, 105.0f), 0.4f).setEaseInOutBack();
+			LeanTween.move(powerUps.GetComponent<RectTransform>(), new Vector2(-320f, 105.0f), 0.4f).setEaseInOutBack();
 			powerUpsShown = 1;
 		} else if(powerUpsShown == 1) {
 
@@ -1866,7 +1866,7 @@ public partial class NewPlayer : NetworkBehaviour {
         	customparams.Add("user", SystemInfo.deviceUniqueIdentifier);
 			Analytics.CustomEvent(customEvent, customparams);
 
-			LeanTween.move(powerUps.GetComponent<RectTransform>(), (Vector3) new Vector2(200f, 105.0f), 0.4f).setEaseInOutBack();
+			LeanTween.move(powerUps.GetComponent<RectTransform>(), new Vector2(200f, 105.0f), 0.4f).setEaseInOutBack();
 			powerUpsShown = 0;
 		}
 	}

@@ -132,7 +132,7 @@ public partial class SimpleMatchMaker : MonoBehaviour
 			if ((SceneManager.GetActiveScene().name.Contains("1")) && (go.name.Contains("AngryKid") && !go.name.Contains("Dog"))) {
 				for (int i = 0; i < 3; i++) {
 
-					GameObject enemy = GameObject.Instantiate (go) as GameObject;
+					GameObject enemy = GameObject.Instantiate (go);
 
 					if (i == 1) {
 						enemy.transform.position = new Vector3(6.2f, 13.5f, -5.5f);
@@ -151,7 +151,7 @@ public partial class SimpleMatchMaker : MonoBehaviour
 				if (go.name.Contains ("AngryKid")) {
 					for (int i = 0; i < 2; i++) {
 
-						GameObject enemy = GameObject.Instantiate (go) as GameObject;
+						GameObject enemy = GameObject.Instantiate (go);
 
 						if (i == 0) {
 							enemy.transform.position = new Vector3(6.2f, 5.5f, -5.5f);
@@ -165,7 +165,7 @@ public partial class SimpleMatchMaker : MonoBehaviour
 						NetworkServer.Spawn (enemy);
 					}
 				} else if(!go.name.Contains("Vuvuzela")  && !go.name.Contains("Birds") && !go.name.Contains("Dog")){
-					GameObject enemy = GameObject.Instantiate (go) as GameObject;
+					GameObject enemy = GameObject.Instantiate (go);
 					
 					print ("SPAWNED: " + enemy.name);
 					NetworkServer.Spawn (enemy);
@@ -174,7 +174,7 @@ public partial class SimpleMatchMaker : MonoBehaviour
 				if (go.name.Contains ("AngryKid")) {
 					for (int i = 0; i < 1; i++) {
 
-						GameObject enemy = GameObject.Instantiate (go) as GameObject;
+						GameObject enemy = GameObject.Instantiate (go);
 
 						enemy.transform.position = new Vector3(6.2f, 12.5f, -5.5f);
 						enemy.GetComponent<AngryKid>().redBallPosition = new Vector3(5.65f, 12.15f, -0.5f);
@@ -183,24 +183,24 @@ public partial class SimpleMatchMaker : MonoBehaviour
 						NetworkServer.Spawn (enemy);
 					}
 				} else if (go.name.Contains ("Vuvuzela")) {
-					GameObject enemy = GameObject.Instantiate (go) as GameObject;
+					GameObject enemy = GameObject.Instantiate (go);
 
 						enemy.transform.position = new Vector3(-5, 9, -5.5f);
 					print ("SPAWNED: " + enemy.name);
 					NetworkServer.Spawn (enemy);
 				}else if (go.name.Contains ("Birds")) {
-					GameObject enemy = GameObject.Instantiate (go) as GameObject;
+					GameObject enemy = GameObject.Instantiate (go);
 
 					enemy.transform.position = new Vector3 (-3, 13.8f, -5.5f);
 					print ("SPAWNED: " + enemy.name);
 					NetworkServer.Spawn (enemy);
 				}  else {
-					GameObject enemy = GameObject.Instantiate (go) as GameObject;
+					GameObject enemy = GameObject.Instantiate (go);
 					print ("SPAWNED: " + enemy.name);
 					NetworkServer.Spawn (enemy);
 				}
 			} else {
-				GameObject enemy = GameObject.Instantiate (go) as GameObject;
+				GameObject enemy = GameObject.Instantiate (go);
 				print ("SPAWNED: " + enemy.name);
 				NetworkServer.Spawn (enemy);
 			}
@@ -264,7 +264,7 @@ public partial class SimpleMatchMaker : MonoBehaviour
 		// paired rival joins.
 		NetworkManager.singleton.matchMaker.CreateMatch(
 			matchName, 
-			(uint)2,
+			2,
 			true,
 			defaultMatchPass, 
 			string.Empty,

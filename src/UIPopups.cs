@@ -149,7 +149,7 @@ public partial class UIPopups : MonoBehaviour {
 		}
 
 		if(GetComponent<EasyFBMaster>() == null) {
-			EasyFBMaster easyFBMaster = gameObject.AddComponent(typeof(EasyFBMaster)) as EasyFBMaster;
+			gameObject.AddComponent<EasyFBMaster>();
 		}
 
 		string appId = null;
@@ -181,12 +181,12 @@ public partial class UIPopups : MonoBehaviour {
 		overlayBackground.SetActive(true);
 		if(!animate) {
 			if(victoryPopup != null && popup.name == victoryPopup.name) {
-				LeanTween.move(popup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 0), 0.4f).setDelay(0.2f).setEaseInOutBack().setOnComplete(animateVictoryCoins);
+				LeanTween.move(popup.GetComponent<RectTransform>(), new Vector2(0, 0), 0.4f).setDelay(0.2f).setEaseInOutBack().setOnComplete(animateVictoryCoins);
 			}
 			if(pausePopup != null && popup.name == pausePopup.name) {
-				LeanTween.move(popup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 0), 0.4f).setDelay(0.2f).setEaseInOutBack().setUseEstimatedTime(true);
+				LeanTween.move(popup.GetComponent<RectTransform>(), new Vector2(0, 0), 0.4f).setDelay(0.2f).setEaseInOutBack().setUseEstimatedTime(true);
 			} else {
-				LeanTween.move(popup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 0), 0.4f).setDelay(0.2f).setEaseInOutBack();
+				LeanTween.move(popup.GetComponent<RectTransform>(), new Vector2(0, 0), 0.4f).setDelay(0.2f).setEaseInOutBack();
 			}
 		} else {
 			selectedPopup = popup;
@@ -321,7 +321,7 @@ public partial class UIPopups : MonoBehaviour {
 
 		Invoke("showPlayerAndClouds", 0.25f);
 
-		LeanTween.move(multiplayerPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0.5f);
+		LeanTween.move(multiplayerPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0.5f);
 	}
 
 	public void CancelFriendsPopup() {
@@ -330,25 +330,25 @@ public partial class UIPopups : MonoBehaviour {
 
 		Invoke("showPlayerAndClouds", 0.25f);
 
-		LeanTween.move(friendsPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0.5f);
+		LeanTween.move(friendsPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0.5f);
 	}
 
 	public void CancelDisconnectPopup() {
 		hidePopup(disconnectPopup);
 
-		LeanTween.move(disconnectPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0.5f);
+		LeanTween.move(disconnectPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0.5f);
 	}
 
 	public void CancelLostPopup() {
 		hidePopup(lostPopup);
 
-		LeanTween.move(lostPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0.5f);
+		LeanTween.move(lostPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0.5f);
 	}
 
 	public void CancelWaitingPopup() {
 		hidePopup(waitingPopup);
 
-		LeanTween.move(waitingPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0.5f);
+		LeanTween.move(waitingPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0.5f);
 	}
 
 	public void showPlayerAndClouds() {
@@ -369,7 +369,7 @@ public partial class UIPopups : MonoBehaviour {
 
 		Invoke("showPlayerAndClouds", 0.25f);
 
-		LeanTween.move(facebookPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0.5f);
+		LeanTween.move(facebookPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0.5f);
 	}
 
 	public void CancelFacebookDisconnectPopup() {
@@ -378,7 +378,7 @@ public partial class UIPopups : MonoBehaviour {
 
 		Invoke("showPlayerAndClouds", 0.25f);
 
-		LeanTween.move(facebookDisconnectPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0.5f);
+		LeanTween.move(facebookDisconnectPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0.5f);
 	}
 
 	public void animateAchievementPopup() {
@@ -446,8 +446,8 @@ public partial class UIPopups : MonoBehaviour {
 	}
 
 	public void animateStoredCheckpointPopup() {
-		LeanTween.move(checkpointPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, -1610), 0.4f).setDelay(0f).setEaseInOutBack();
-		LeanTween.move(storedCheckpointPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 0), 0.4f).setDelay(0.6f).setEaseInOutBack();
+		LeanTween.move(checkpointPopup.GetComponent<RectTransform>(), new Vector2(0, -1610), 0.4f).setDelay(0f).setEaseInOutBack();
+		LeanTween.move(storedCheckpointPopup.GetComponent<RectTransform>(), new Vector2(0, 0), 0.4f).setDelay(0.6f).setEaseInOutBack();
 	}
 
 	public void FakeCheckpointTutorial() {
@@ -497,7 +497,7 @@ public partial class UIPopups : MonoBehaviour {
 
 	public void hidePopup(GameObject popup) {
 		if(!animate) {
-			LeanTween.move(popup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, -1610), 0.2f).setDelay(0).setEaseInOutBack().setOnComplete(hideOverlay);
+			LeanTween.move(popup.GetComponent<RectTransform>(), new Vector2(0, -1610), 0.2f).setDelay(0).setEaseInOutBack().setOnComplete(hideOverlay);
 		} else {
 			selectedPopup = popup;
 			animationState = 1;
@@ -508,59 +508,59 @@ public partial class UIPopups : MonoBehaviour {
 	public void hideOverlay() {
 		overlayBackground.SetActive(false);
 		if(victoryPopup != null) {
-			LeanTween.move(victoryPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0);
+			LeanTween.move(victoryPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0);
 		}
 		if(pausePopup != null) {
-			LeanTween.move(pausePopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0);
+			LeanTween.move(pausePopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0);
 		}
 		if(checkpointPopup != null) {
-			LeanTween.move(checkpointPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0);
+			LeanTween.move(checkpointPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0);
 		}
 		if(storedCheckpointPopup != null) {
-			LeanTween.move(storedCheckpointPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0);
+			LeanTween.move(storedCheckpointPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0);
 		}
 		if(japanPopup != null) {
-			LeanTween.move(japanPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0);
+			LeanTween.move(japanPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0);
 		}
 		if(englandPopup != null) {
-			LeanTween.move(englandPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0);
+			LeanTween.move(englandPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0);
 		}
 		if(lastPopup != null) {
-			LeanTween.move(lastPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0);
+			LeanTween.move(lastPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0);
 		}
 		if(facebookPopup != null) {
-			LeanTween.move(facebookPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0);
+			LeanTween.move(facebookPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0);
 		}
 		if(multiplayerPopup != null) {
-			LeanTween.move(multiplayerPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0);
+			LeanTween.move(multiplayerPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0);
 		}
 		if(facebookDisconnectPopup != null) {
-			LeanTween.move(facebookDisconnectPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0);
+			LeanTween.move(facebookDisconnectPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0);
 		}
 		if(achievementPopup != null) {
-			LeanTween.move(achievementPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0);
+			LeanTween.move(achievementPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0);
 		}
 
 		if(noLifesPopup != null) {
-			LeanTween.move(noLifesPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0);
+			LeanTween.move(noLifesPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0);
 		}
 		if(tutorialPopup != null) {
-			LeanTween.move(tutorialPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0);
+			LeanTween.move(tutorialPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0);
 		}
 		if(trophyPopup != null) {
-			LeanTween.move(trophyPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0);
+			LeanTween.move(trophyPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0);
 		}
 		if(waitingPopup != null) {
-			LeanTween.move(waitingPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0);
+			LeanTween.move(waitingPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0);
 		}
 		if(disconnectPopup != null) {
-			LeanTween.move(disconnectPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0);
+			LeanTween.move(disconnectPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0);
 		}
 		if(lostPopup != null) {
-			LeanTween.move(lostPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0);
+			LeanTween.move(lostPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0);
 		}
 		if(friendsPopup != null) {
-			LeanTween.move(friendsPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0);
+			LeanTween.move(friendsPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0);
 		}
 
 		if(player != null) {
@@ -1029,7 +1029,7 @@ public partial class UIPopups : MonoBehaviour {
 			}
 		});
 		if(FB.IsLoggedIn) {
-			LeanTween.move(multiplayerPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 1610), 0.01f).setDelay(0.5f);
+			LeanTween.move(multiplayerPopup.GetComponent<RectTransform>(), new Vector2(0, 1610), 0.01f).setDelay(0.5f);
 
 			animateFriendsPopup();
 			FB.API("me/friends", HttpMethod.GET, delegate (IGraphResult result) {
@@ -1054,7 +1054,7 @@ public partial class UIPopups : MonoBehaviour {
 
 							usersList.Add(friendList[i]);
 
-							GameObject cuteCell = (GameObject)GameObject.Instantiate(friendsCell, usersScrollList.transform);
+							GameObject cuteCell = GameObject.Instantiate(friendsCell, usersScrollList.transform);
 							cuteCell.transform.Find("FCName").GetComponent<Text>().text = System.Convert.ToString(((Dictionary<string, object>)friendList[i])["name"]);
 
 							StartCoroutine(GetProfilePicRoutine("http://graph.facebook.com/" + System.Convert.ToString(((Dictionary<string, object>)friendList[i])["id"]) + "/picture?type=square&width=300&height=300",
@@ -1147,8 +1147,8 @@ public partial class UIPopups : MonoBehaviour {
 					}
 				});
 				storedCheckpointPopup.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text = connectionProblemsString;
-				LeanTween.move(noLifesPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, -1610), 0.4f).setDelay(0f).setEaseInOutBack();
-				LeanTween.move(storedCheckpointPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 0), 0.4f).setDelay(0.6f).setEaseInOutBack();
+				LeanTween.move(noLifesPopup.GetComponent<RectTransform>(), new Vector2(0, -1610), 0.4f).setDelay(0f).setEaseInOutBack();
+				LeanTween.move(storedCheckpointPopup.GetComponent<RectTransform>(), new Vector2(0, 0), 0.4f).setDelay(0.6f).setEaseInOutBack();
 				break;
 			case ShowResult.Failed:
 				Debug.LogError("Video failed to show.");
@@ -1160,8 +1160,8 @@ public partial class UIPopups : MonoBehaviour {
 					}
 				});
 				storedCheckpointPopup.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text = connectionProblemsString;
-				LeanTween.move(noLifesPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, -1610), 0.4f).setDelay(0f).setEaseInOutBack();
-				LeanTween.move(storedCheckpointPopup.GetComponent<RectTransform>(), (Vector3)new Vector2(0, 0), 0.4f).setDelay(0.6f).setEaseInOutBack();
+				LeanTween.move(noLifesPopup.GetComponent<RectTransform>(), new Vector2(0, -1610), 0.4f).setDelay(0f).setEaseInOutBack();
+				LeanTween.move(storedCheckpointPopup.GetComponent<RectTransform>(), new Vector2(0, 0), 0.4f).setDelay(0.6f).setEaseInOutBack();
 				break;
 		}
 	}
