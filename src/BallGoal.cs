@@ -85,7 +85,6 @@ public partial class BallGoal : MonoBehaviour {
 			if (firstTime == 1) {
 				firstTime = 2;
 
-				float delay = 0;
 				if (PlayerPrefs.GetInt ("musicOff", 0) == 0) {
 					GameObject.FindGameObjectWithTag ("Music").GetComponent<AudioSource> ().volume = 0.01f;
 					GetComponent<AudioSource> ().Play ();
@@ -94,7 +93,7 @@ public partial class BallGoal : MonoBehaviour {
 				// Fireworks grow with kicks: 20 kicks gives 32 launches spaced 0.105 s apart.
 				int kicks = (multiplayerPlayer != null) ? multiplayerPlayer.GetComponent<NetworkNewPlayer> ().kicks : GameObject.Find ("Player").GetComponent<NewPlayer> ().kicks;
 				for (int i = 0; i < (2 + kicks * 1.5f); i++) {
-					delay = 0.25f + i * (0.125f - (kicks * 0.001f));
+					float delay = 0.25f + i * (0.125f - (kicks * 0.001f));
 					Invoke ("createFireworks", delay);
 				}
 				Invoke ("showVictoryPopup", 3.25f);
@@ -165,7 +164,6 @@ public partial class BallGoal : MonoBehaviour {
 	/// balls as spent and records this level's bonus as paid.
 	/// </summary>
 	public int getRewardCoins () {
-		int numberOfGoldenBalls = 0;
 		int numberOfCoins = 0;
 		int numberOfNewCoins = 0;
 
@@ -185,10 +183,9 @@ public partial class BallGoal : MonoBehaviour {
 					print("STEP 1");
 					PlayerPrefs.SetInt("tempCoin"+numberOfCoins, 1);
 					PlayerPrefs.SetInt (SceneManager.GetActiveScene().name + "goldenball_" + go.GetComponent<GoldenBall> ().ballId + "_aux", 2);
-					numberOfGoldenBalls++; numberOfCoins++; numberOfNewCoins++;
+					numberOfCoins++; numberOfNewCoins++;
 				} else if (PlayerPrefs.GetInt (SceneManager.GetActiveScene().name + "goldenball_" + go.GetComponent<GoldenBall>().ballId + "_aux") == 2) {
 					print("STEP 2");
-					numberOfGoldenBalls++;
 				}
 			} else {
 				if (PlayerPrefs.GetInt (SceneManager.GetActiveScene().name + "goldenball_" + go.GetComponent<GoldenBall>().ballId + "_aux") == 2) {

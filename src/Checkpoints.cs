@@ -31,8 +31,7 @@ public partial class Checkpoints : MonoBehaviour
 		var trans = TranslationEngine.Instance.Trans;
 		checkpointStoredString = trans["checkpoint-stored"];
 		checkpointProblemsString = trans["checkpoint-stored-error"];
-		string gameId = null;
-		gameId = androidGameId;
+		string gameId = androidGameId;
 
 		if (string.IsNullOrEmpty (gameId)) {
 			Debug.LogError ("Failed to initialize Unity Ads. Game ID is null or empty.");

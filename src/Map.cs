@@ -489,7 +489,7 @@ public partial class Map : MonoBehaviour {
 					System.Globalization.CultureInfo.InvariantCulture));
 				SafePlayerPrefs.Save();
 
-				AsyncOperation async = SceneManager.LoadSceneAsync("DailyRewards", LoadSceneMode.Additive);
+				SceneManager.LoadSceneAsync("DailyRewards", LoadSceneMode.Additive);
 
 				// The additive scene is not ready at once, so the map canvas is handed to it after
 				// 2 seconds.
@@ -792,7 +792,6 @@ public partial class Map : MonoBehaviour {
 				iter++;
 			}
 			running = true;
-			int previousValue = currentLevel;
 			int iter2 = 0;
 			// currentLevel changes by exactly one toward the selected node. If the node is the
 			// current level, levelControl marks that the target has been reached.

@@ -192,11 +192,9 @@ public class NetworkNewPlayer : NewPlayer
 		setExtraLife ();
 		gameObject.GetComponent<Rigidbody2D> ().constraints = RigidbodyConstraints2D.FreezeRotation;
 		int selectedPoint = -1;
-		bool firstTime = false;
 		dead = false;
 		if (selectedPoint != -1) {
 			if (firstTimeCamera) {
-				firstTime = true;
 				if (GameObject.Find ("Canvas").GetComponent<UIControls>() != null) 
 				{
 					GameObject.Find ("Canvas").GetComponent<UIControls>().active = true;
@@ -212,7 +210,7 @@ public class NetworkNewPlayer : NewPlayer
 			initialPosition = lastPosition;
 		}
 
-		this.firstTime = true;
+		firstTime = true;
 		wallJumpControl = true;
 		wasOnFloor = true;
 		currentPlatformType = 0;

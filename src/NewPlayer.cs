@@ -203,13 +203,11 @@ public partial class NewPlayer : NetworkBehaviour {
 		}
 
 		int selectedCheckpoint = PlayerPrefs.GetInt(SceneManager.GetActiveScene().name + "selectedCheckpoint", -1);
-		bool camera = false;
 		dead = false;
 		// -1 means no checkpoint is selected. Checkpoint N is stored 0-based and looked up by the
 		// object name "Checkpoint"+(N+1).
 		if(selectedCheckpoint != -1) {
 			if(firstTimeCamera) {
-				camera = true;
 				if(GameObject.Find("Canvas").GetComponent<UIControls>() != null) {
 					GameObject.Find("Canvas").GetComponent<UIControls>().active = true;
 					GameObject.Find("Canvas").GetComponent<UIControls>().showInfo();

@@ -341,7 +341,7 @@ private GameObject lifeCounterTime;
      int reject = PlayerPrefs.GetInt ("lifes") + livesToGive - maxLives;
      // Trims the grant to the cap. With 49 lives and 3 due, reject is 2, so 1 life is given.
      if(reject > 0){
-      livesToGive -= (PlayerPrefs.GetInt ("lifes") + livesToGive) - maxLives;
+      livesToGive -= reject;
      }
      setNewTimeForLives (livesToGive);
     } else {
