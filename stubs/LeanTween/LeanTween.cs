@@ -265,7 +265,7 @@ public static class LeanTween
         return new Color(c.r, c.g, c.b, a);
     }
 
-    internal static LTDescr Position(GameObject go, float time, Func<Vector3> get, Action<Vector3> set, Func<Vector3, Vector3> change)
+    internal static LTDescr VectorTween(GameObject go, float time, Func<Vector3> get, Action<Vector3> set, Func<Vector3, Vector3> change)
     {
         return Add(go, true, time, () =>
         {
@@ -282,41 +282,41 @@ public static class LeanTween
     public static LTDescr move(GameObject go, Vector3 to, float time)
     {
         Transform tr = go.transform;
-        return Position(go, time, () => tr.position, v => tr.position = v, v => to);
+        return VectorTween(go, time, () => tr.position, v => tr.position = v, v => to);
     }
 
     public static LTDescr move(RectTransform rt, Vector3 to, float time)
     {
-        return Position(rt.gameObject, time, () => rt.anchoredPosition, v => rt.anchoredPosition = v, v => to);
+        return VectorTween(rt.gameObject, time, () => rt.anchoredPosition, v => rt.anchoredPosition = v, v => to);
     }
 
     public static LTDescr moveX(GameObject go, float to, float time)
     {
         Transform tr = go.transform;
-        return Position(go, time, () => tr.position, v => tr.position = v, v => new Vector3(to, v.y, v.z));
+        return VectorTween(go, time, () => tr.position, v => tr.position = v, v => new Vector3(to, v.y, v.z));
     }
 
     public static LTDescr moveX(RectTransform rt, float to, float time)
     {
-        return Position(rt.gameObject, time, () => rt.anchoredPosition, v => rt.anchoredPosition = v, v => new Vector3(to, v.y, v.z));
+        return VectorTween(rt.gameObject, time, () => rt.anchoredPosition, v => rt.anchoredPosition = v, v => new Vector3(to, v.y, v.z));
     }
 
     public static LTDescr moveLocalX(GameObject go, float to, float time)
     {
         Transform tr = go.transform;
-        return Position(go, time, () => tr.localPosition, v => tr.localPosition = v, v => new Vector3(to, v.y, v.z));
+        return VectorTween(go, time, () => tr.localPosition, v => tr.localPosition = v, v => new Vector3(to, v.y, v.z));
     }
 
     public static LTDescr moveLocalY(GameObject go, float to, float time)
     {
         Transform tr = go.transform;
-        return Position(go, time, () => tr.localPosition, v => tr.localPosition = v, v => new Vector3(v.x, to, v.z));
+        return VectorTween(go, time, () => tr.localPosition, v => tr.localPosition = v, v => new Vector3(v.x, to, v.z));
     }
 
     public static LTDescr scale(GameObject go, Vector3 to, float time)
     {
         Transform tr = go.transform;
-        return Position(go, time, () => tr.localScale, v => tr.localScale = v, v => to);
+        return VectorTween(go, time, () => tr.localScale, v => tr.localScale = v, v => to);
     }
 
     public static LTDescr scale(RectTransform rt, Vector3 to, float time)

@@ -24,8 +24,8 @@ namespace UnityEngine
 
         public static bool operator ==(Object a, Object b)
         {
-            bool an = Dead(a), bn = Dead(b);
-            return an || bn ? an && bn : ReferenceEquals(a, b);
+            bool aDead = Dead(a), bDead = Dead(b);
+            return aDead || bDead ? aDead && bDead : ReferenceEquals(a, b);
         }
 
         public static bool operator !=(Object a, Object b)

@@ -38,20 +38,20 @@ public class iTween
     public static void MoveTo(GameObject go, Hashtable h)
     {
         Transform tr = go.transform;
-        Start(go, h, "move", LeanTween.Position(go, Get(h, "time", 1f), () => tr.position, v => tr.position = v, v => Axes(h, v)));
+        Start(go, h, "move", LeanTween.VectorTween(go, Get(h, "time", 1f), () => tr.position, v => tr.position = v, v => Axes(h, v)));
     }
 
     public static void MoveBy(GameObject go, Hashtable h)
     {
         Transform tr = go.transform;
-        Start(go, h, "move", LeanTween.Position(go, Get(h, "time", 1f), () => tr.position, v => tr.position = v,
+        Start(go, h, "move", LeanTween.VectorTween(go, Get(h, "time", 1f), () => tr.position, v => tr.position = v,
             v => new Vector3(v.x + Get(h, "x", 0f), v.y + Get(h, "y", 0f), v.z + Get(h, "z", 0f))));
     }
 
     public static void ScaleTo(GameObject go, Hashtable h)
     {
         Transform tr = go.transform;
-        Start(go, h, "scale", LeanTween.Position(go, Get(h, "time", 1f), () => tr.localScale, v => tr.localScale = v, v => Axes(h, v)));
+        Start(go, h, "scale", LeanTween.VectorTween(go, Get(h, "time", 1f), () => tr.localScale, v => tr.localScale = v, v => Axes(h, v)));
     }
 
     public static void FadeTo(GameObject go, Hashtable h)
