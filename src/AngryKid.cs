@@ -30,11 +30,11 @@ public partial class AngryKid : NetworkBehaviour {
 			}
 			else
 			{
-				RedBall redBall2 = Instantiate(redBall, redBallPosition, Quaternion.identity);
-				redBall2.direction = this.gameObject.transform.localScale.x>0?-1:1;
-				redBall2.slowMultiply = slowMultiply;
-				redBall2.initialPosition = redBallPosition;
-				redBall2.StartKick();
+				RedBall ball = Instantiate(redBall, redBallPosition, Quaternion.identity);
+				ball.direction = this.gameObject.transform.localScale.x>0?-1:1;
+				ball.slowMultiply = slowMultiply;
+				ball.initialPosition = redBallPosition;
+				ball.StartKick();
 			}
 		}
 		else if (((this.transform.childCount == 0 && this.GetComponent<SpriteRenderer>().sprite.name.Contains("kick_2")) ||
@@ -48,12 +48,12 @@ public partial class AngryKid : NetworkBehaviour {
 	/// </summary>
 	[Command]
 	public void Cmd_InstantiateRedBall(bool direction, Vector3 auxRedBallPosition, float auxSlowMultiply){
-		RedBall redBall2 = Instantiate(redBall, auxRedBallPosition, Quaternion.identity);
-		redBall2.direction = direction?-1:1;
-		redBall2.slowMultiply = auxSlowMultiply;
-		redBall2.initialPosition = new Vector3(auxRedBallPosition.x, auxRedBallPosition.y, -2);
-		redBall2.StartKick();
-		NetworkServer.Spawn (redBall2.gameObject);
+		RedBall ball = Instantiate(redBall, auxRedBallPosition, Quaternion.identity);
+		ball.direction = direction?-1:1;
+		ball.slowMultiply = auxSlowMultiply;
+		ball.initialPosition = new Vector3(auxRedBallPosition.x, auxRedBallPosition.y, -2);
+		ball.StartKick();
+		NetworkServer.Spawn (ball.gameObject);
 	}
 
 	void InstantiateRedBall(){

@@ -10,17 +10,17 @@ public partial class Dog : NetworkBehaviour
     public float slowMultiply = 1f;
     public bool idle = true,useInitPos;
     public LTDescr anim;
-    private float d;
-    private Vector3 p, s;
+    private float initialDirection;
+    private Vector3 initialPosition, initialScale;
     // Start is called before the first frame update
     void Start()
     {
         // Captures start position, scale and direction so ResetDog can restore them.
         if (useInitPos)
         {
-            p = this.gameObject.transform.position;
-            s = this.gameObject.transform.localScale;
-            d = this.direction;
+            initialPosition = this.gameObject.transform.position;
+            initialScale = this.gameObject.transform.localScale;
+            initialDirection = this.direction;
         }
         // Only types 2 and 3 start moving by themselves; types 0 and 1 wait for a trigger.
         if (type == 2 || type == 3)
@@ -147,9 +147,9 @@ public partial class Dog : NetworkBehaviour
                 // A run under way is stopped so it cannot carry the dog off the restored spot; the
                 // dog then waits idle for its trigger, and type 2 starts over by itself.
                 LeanTween.cancel(gameObject);
-                this.direction = d;
-                this.gameObject.transform.position = p;
-                this.gameObject.transform.localScale = s;
+                this.direction = initialDirection;
+                this.gameObject.transform.position = initialPosition;
+                this.gameObject.transform.localScale = initialScale;
                 if (type == 2)
                     StartMoving();
                 else

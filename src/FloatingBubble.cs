@@ -61,13 +61,13 @@ public partial class FloatingBubble : MonoBehaviour {
 	/// Both menu music objects are destroyed so the level starts without them.
 	/// </summary>
 	private void loadLevel () {
-		GameObject audio = GameObject.Find("CoverBackgroundMusic");
-		if (audio != null) {
-			Destroy (audio);
+		GameObject coverMusic = GameObject.Find("CoverBackgroundMusic");
+		if (coverMusic != null) {
+			Destroy (coverMusic);
 		}
-		GameObject audio2 = GameObject.Find("MapBackgroundMusic");
-		if (audio2 != null) {
-			Destroy (audio2);
+		GameObject mapMusic = GameObject.Find("MapBackgroundMusic");
+		if (mapMusic != null) {
+			Destroy (mapMusic);
 		}
 		SceneManager.LoadScene (level);
 	}

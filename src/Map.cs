@@ -47,7 +47,7 @@ public partial class Map : MonoBehaviour {
 	private GameObject bigClouds;
 	private GameObject water1;
 
-	private LTDescr d;
+	private LTDescr scrollTween;
 
 	private string initialText1 = string.Empty;
 	private string initialText2 = string.Empty;
@@ -84,30 +84,30 @@ public partial class Map : MonoBehaviour {
 			Debug.Log("GET FRIENDS SCORE2: " + s);
 			JSONNode content = JSON.Parse(s);
 			JSONNode data = content["data"]["users"];
-			foreach (JSONNode global in data.AsArray) {
+			foreach (JSONNode user in data.AsArray) {
 				bool generate = true;
 				float posX = 0;
 				float posY = 188;
-				if (levelsUsed.ContainsKey(global["unlocked_level"].AsInt)) {
-					if (levelsUsed[global["unlocked_level"].AsInt].Count > 0) {
+				if (levelsUsed.ContainsKey(user["unlocked_level"].AsInt)) {
+					if (levelsUsed[user["unlocked_level"].AsInt].Count > 0) {
 						// A random free slot is picked from those left for this level and removed,
 						// so two friends never share a slot.
-						int posLevel = UnityEngine.Random.Range(0, levelsUsed[global["unlocked_level"].AsInt].Count);
-						if (levelsUsed[global["unlocked_level"].AsInt][posLevel] == 0) {
+						int posLevel = UnityEngine.Random.Range(0, levelsUsed[user["unlocked_level"].AsInt].Count);
+						if (levelsUsed[user["unlocked_level"].AsInt][posLevel] == 0) {
 							posX = 0;
 							posY = 188;
 
-							levelsUsed[global["unlocked_level"].AsInt].RemoveAt(posLevel);
-						} else if (levelsUsed[global["unlocked_level"].AsInt][posLevel] == 1) {
+							levelsUsed[user["unlocked_level"].AsInt].RemoveAt(posLevel);
+						} else if (levelsUsed[user["unlocked_level"].AsInt][posLevel] == 1) {
 							posX = 190;
 							posY = 95;
 
-							levelsUsed[global["unlocked_level"].AsInt].RemoveAt(posLevel);
+							levelsUsed[user["unlocked_level"].AsInt].RemoveAt(posLevel);
 						} else {
 							posX = -190;
 							posY = 95;
 
-							levelsUsed[global["unlocked_level"].AsInt].RemoveAt(posLevel);
+							levelsUsed[user["unlocked_level"].AsInt].RemoveAt(posLevel);
 						}
 					} else {
 						generate = false;
@@ -116,34 +116,32 @@ public partial class Map : MonoBehaviour {
 					// For the first friend on a level, the list is seeded with all three slots and
 					// the chosen one is removed.
 					int posLevel = UnityEngine.Random.Range(0, 3);
-					// This local list shadows the levelsUsed field. The field is written through
-					// this.levelsUsed below.
-					List<int> levelsUsed = new List<int>() { 0, 1, 2 };
+					List<int> freeSlots = new List<int>() { 0, 1, 2 };
 					if (posLevel < 1) {
 						posX = 0;
 						posY = 188;
 
-						levelsUsed.RemoveAt(0);
+						freeSlots.RemoveAt(0);
 					} else if (posLevel < 2) {
 						posX = 190;
 						posY = 95;
 
-						levelsUsed.RemoveAt(1);
+						freeSlots.RemoveAt(1);
 					} else {
 						posX = -190;
 						posY = 95;
 
-						levelsUsed.RemoveAt(2);
+						freeSlots.RemoveAt(2);
 					}
-					this.levelsUsed[global["unlocked_level"].AsInt] = levelsUsed;
+					levelsUsed[user["unlocked_level"].AsInt] = freeSlots;
 				}
 
 				if (generate) {
-					GameObject go = Instantiate(facebookGlobe, new Vector3(0, 0, 0), Quaternion.identity, levels[global["unlocked_level"].AsInt].transform);
+					GameObject go = Instantiate(facebookGlobe, new Vector3(0, 0, 0), Quaternion.identity, levels[user["unlocked_level"].AsInt].transform);
 					go.GetComponent<RectTransform>().localPosition = new Vector3(posX, posY, 0);
 					// The bubble's float base sits 30 units above its slot.
 					go.GetComponent<FloatingBubble>().posY = posY + 30;
-					StartCoroutine(FacebookImage("http://graph.facebook.com/" + global["facebook_id"].Value + "/picture?type=square&width=300&height=300", go.transform.GetChild(0).GetChild(0).gameObject));
+					StartCoroutine(FacebookImage("http://graph.facebook.com/" + user["facebook_id"].Value + "/picture?type=square&width=300&height=300", go.transform.GetChild(0).GetChild(0).gameObject));
 				}
 			}
 		});
@@ -553,7 +551,7 @@ public partial class Map : MonoBehaviour {
 
 		player.GetComponent<Animator>().Play("run");
 
-		LeanTween.value(player, updateValueExampleCallback, player.transform.localPosition,
+		LeanTween.value(player, updatePlayerPosition, player.transform.localPosition,
 										new Vector3(levels[currentLevel].transform.localPosition.x,
 													levels[currentLevel].transform.localPosition.y + 70,
 													player.transform.position.z),
@@ -649,8 +647,8 @@ public partial class Map : MonoBehaviour {
 	}
 
 	public void cancelAnimations() {
-		if (d != null) {
-			LeanTween.cancel(d.id);
+		if (scrollTween != null) {
+			LeanTween.cancel(scrollTween.id);
 			animateScroll = false;
 		}
 	}
@@ -747,8 +745,8 @@ public partial class Map : MonoBehaviour {
 
 		LeanTween.moveLocalY(player, player.transform.localPosition.y + 20, 0.5f).setEaseInBounce();
 		LeanTween.alpha(player, 0f, 0.5f).setDelay(0.01f).setOnComplete(() => {
-			// The tween is kept in d so cancelAnimations can stop the scroll.
-			d = LeanTween.value(scrollRect.transform.GetChild(0).GetComponent<RectTransform>().gameObject, updateContentPosition,
+			// The tween is kept in scrollTween so cancelAnimations can stop the scroll.
+			scrollTween = LeanTween.value(scrollRect.transform.GetChild(0).GetComponent<RectTransform>().gameObject, updateContentPosition,
 																										 scrollRect.transform.GetChild(0).GetComponent<RectTransform>().anchoredPosition.x,
 																		Mathf.Max(-7500, Mathf.Min(new Vector2((scrollRect.transform.InverseTransformPoint(scrollRect.transform.GetChild(0).GetComponent<RectTransform>().position)).x -
 																			(scrollRect.transform.InverseTransformPoint(levels[currentLevel].GetComponent<RectTransform>().position)).x +
@@ -848,7 +846,7 @@ public partial class Map : MonoBehaviour {
 					Mathf.Abs(levels[currentLevel].transform.position.x - player.transform.position.x) +
 					Mathf.Abs(levels[currentLevel].transform.position.y + 0.5f - player.transform.position.y)
 				);
-				LeanTween.value(player, updateValueExampleCallback, player.transform.localPosition,
+				LeanTween.value(player, updatePlayerPosition, player.transform.localPosition,
 												new Vector3(levels[currentLevel].transform.localPosition.x,
 															levels[currentLevel].transform.localPosition.y + 70,
 															player.transform.position.z),
@@ -857,7 +855,7 @@ public partial class Map : MonoBehaviour {
 				// The scroll follows only while animateScroll is set. cancelAnimations clears it
 				// once a user drag cancels the tween, and enterLevel sets it again on arrival.
 				if (animateScroll) {
-					d = LeanTween.value(scrollRect.transform.GetChild(0).GetComponent<RectTransform>().gameObject, updateContentPosition,
+					scrollTween = LeanTween.value(scrollRect.transform.GetChild(0).GetComponent<RectTransform>().gameObject, updateContentPosition,
 																										 scrollRect.transform.GetChild(0).GetComponent<RectTransform>().anchoredPosition.x,
 																			Mathf.Max(-7500, Mathf.Min(new Vector2((scrollRect.transform.InverseTransformPoint(scrollRect.transform.GetChild(0).GetComponent<RectTransform>().position)).x -
 																				(scrollRect.transform.InverseTransformPoint(levels[currentLevel].GetComponent<RectTransform>().position)).x +
@@ -871,7 +869,7 @@ public partial class Map : MonoBehaviour {
 		}
 	}
 
-	void updateValueExampleCallback(Vector3 val) {
+	void updatePlayerPosition(Vector3 val) {
 		player.transform.localPosition = val;
 	}
 

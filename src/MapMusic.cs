@@ -16,23 +16,23 @@ public class MapMusic : MonoBehaviour {
 			}
 			gameObject.GetComponent<AudioSource> ().Play ();
 		} else {
-			GameObject audio = GameObject.Find ("MapBackgroundMusic");
-			if (audio != null) {
+			GameObject mapMusic = GameObject.Find ("MapBackgroundMusic");
+			if (mapMusic != null) {
 				if (isMusicOn) {
-					audio.GetComponent<AudioSource> ().volume = 0.03f;
+					mapMusic.GetComponent<AudioSource> ().volume = 0.03f;
 				} else {
-					audio.GetComponent<AudioSource> ().volume = 0f;
+					mapMusic.GetComponent<AudioSource> ().volume = 0f;
 				}
 			}
 			// Volume is still applied to the surviving players so a changed setting takes effect
 			// on this scene.
 			Destroy (gameObject);
-			GameObject audio2 = GameObject.Find ("CoverBackgroundMusic");
-			if (audio2 != null) {
+			GameObject coverMusic = GameObject.Find ("CoverBackgroundMusic");
+			if (coverMusic != null) {
 				if (isMusicOn) {
-					audio2.GetComponent<AudioSource> ().volume = 0.03f;
+					coverMusic.GetComponent<AudioSource> ().volume = 0.03f;
 				} else {
-					audio2.GetComponent<AudioSource> ().volume = 0f;
+					coverMusic.GetComponent<AudioSource> ().volume = 0f;
 				}
 			}
 		}

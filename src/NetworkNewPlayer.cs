@@ -344,11 +344,11 @@ public class NetworkNewPlayer : NewPlayer
 					enemy.GetComponent<Dog> ().ResetDog ();
 				}
 			}
-			foreach (GameObject enemy in GameObject.FindGameObjectsWithTag("DogTrigger")) 
+			foreach (GameObject dogTrigger in GameObject.FindGameObjectsWithTag("DogTrigger")) 
 			{
-				if (GameObject.Find ("NetworkManager") == null && enemy.GetComponent<DogTrigger>() != null) 
+				if (GameObject.Find ("NetworkManager") == null && dogTrigger.GetComponent<DogTrigger>() != null) 
 				{
-					enemy.GetComponent<DogTrigger> ().ResetDog ();
+					dogTrigger.GetComponent<DogTrigger> ().ResetDog ();
 				}
 			}
 		}
@@ -571,29 +571,29 @@ public class NetworkNewPlayer : NewPlayer
 
 	public override void setSlowTimeToElements()
 	{
-		foreach (GameObject enemy in FindObjectsOfType<GameObject>()) {
-			if (enemy.GetComponent<Animator> () != null && enemy.name != "Sprite") {
-				enemy.GetComponent<Animator> ().speed = slowTime ? 0.15f : 1;
+		foreach (GameObject go in FindObjectsOfType<GameObject>()) {
+			if (go.GetComponent<Animator> () != null && go.name != "Sprite") {
+				go.GetComponent<Animator> ().speed = slowTime ? 0.15f : 1;
 			}
-			if (enemy.GetComponent<Rigidbody2D> () != null) {
-				enemy.GetComponent<Rigidbody2D> ().gravityScale = slowTime ? 0.1f : 1;
+			if (go.GetComponent<Rigidbody2D> () != null) {
+				go.GetComponent<Rigidbody2D> ().gravityScale = slowTime ? 0.1f : 1;
 			}
-			if (enemy.GetComponent<Dog> () != null) {
-				enemy.GetComponent<Dog> ().slowMultiply = slowTime ? 5 : 1;
-				enemy.GetComponent<Dog> ().CancelAnim ();
+			if (go.GetComponent<Dog> () != null) {
+				go.GetComponent<Dog> ().slowMultiply = slowTime ? 5 : 1;
+				go.GetComponent<Dog> ().CancelAnim ();
 			}
-			if (enemy.GetComponent<RedBall> () != null) {
-				enemy.GetComponent<RedBall> ().slowMultiply = slowTime ? 0.05f : 1;
+			if (go.GetComponent<RedBall> () != null) {
+				go.GetComponent<RedBall> ().slowMultiply = slowTime ? 0.05f : 1;
 			}
-			if (enemy.GetComponent<AngryKid> () != null) {
-				enemy.GetComponent<AngryKid> ().slowMultiply = slowTime ? 0.05f : 1;
+			if (go.GetComponent<AngryKid> () != null) {
+				go.GetComponent<AngryKid> ().slowMultiply = slowTime ? 0.05f : 1;
 			}
-			if (enemy.GetComponent<RedJar> () != null) {
-				enemy.GetComponent<RedJar> ().slowMultiply = slowTime ? 0.1f : 1;
+			if (go.GetComponent<RedJar> () != null) {
+				go.GetComponent<RedJar> ().slowMultiply = slowTime ? 0.1f : 1;
 			}
-			if (enemy.GetComponent<JarWoman> () != null) {
-				enemy.GetComponent<JarWoman> ().slowMultiply = slowTime ? 0.05f : 1;
-				enemy.GetComponent<JarWoman> ().slowMultiplyJar = slowTime ? 0.1f : 1;
+			if (go.GetComponent<JarWoman> () != null) {
+				go.GetComponent<JarWoman> ().slowMultiply = slowTime ? 0.05f : 1;
+				go.GetComponent<JarWoman> ().slowMultiplyJar = slowTime ? 0.1f : 1;
 			}
 		}
 		Camera.main.GetComponent<MotionBlur> ().enabled = slowTime;
@@ -1155,11 +1155,11 @@ public class NetworkNewPlayer : NewPlayer
 					GameObject.Find ("JarWoman (4)").GetComponent<JarWoman> ().externalCanThrow = false;
 				}
 
-				foreach (GameObject dog in GameObject.FindGameObjectsWithTag("DogTrigger")) 
+				foreach (GameObject dogTrigger in GameObject.FindGameObjectsWithTag("DogTrigger")) 
 				{
-					if (GameObject.Find ("NetworkManager") == null && dog.GetComponent<DogTrigger>() != null) 
+					if (GameObject.Find ("NetworkManager") == null && dogTrigger.GetComponent<DogTrigger>() != null) 
 					{
-						dog.GetComponent<DogTrigger> ().ResetDog ();
+						dogTrigger.GetComponent<DogTrigger> ().ResetDog ();
 					}
 				}
 				if (GameObject.Find ("Canvas").GetComponent<UIControls> () != null) 

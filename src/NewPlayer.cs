@@ -435,21 +435,21 @@ public partial class NewPlayer : NetworkBehaviour {
 				}
 			}
 
-			GameObject vuvuzela = GameObject.Find("Vuvuzela (3)");
-			if(vuvuzela != null && vuvuzela.GetComponent<Vuvuzela>() != null) {
+			GameObject vuvuzela3 = GameObject.Find("Vuvuzela (3)");
+			if(vuvuzela3 != null && vuvuzela3.GetComponent<Vuvuzela>() != null) {
 				if(PlayerPrefs.GetInt(SceneManager.GetActiveScene().name + "vuvuzela_3") != 2) {
-					vuvuzela.GetComponent<Collider2D>().enabled = true;
-					vuvuzela.GetComponent<Vuvuzela>().resetProperties();
+					vuvuzela3.GetComponent<Collider2D>().enabled = true;
+					vuvuzela3.GetComponent<Vuvuzela>().resetProperties();
 				} else {
-					if(vuvuzela != null && vuvuzela.GetComponent<Vuvuzela>() != null) {
-						vuvuzela.GetComponent<Collider2D>().enabled = false;
-						iTween.FadeTo(vuvuzela, iTween.Hash("alpha", 0.0f, "time", 0.01f));
+					if(vuvuzela3 != null && vuvuzela3.GetComponent<Vuvuzela>() != null) {
+						vuvuzela3.GetComponent<Collider2D>().enabled = false;
+						iTween.FadeTo(vuvuzela3, iTween.Hash("alpha", 0.0f, "time", 0.01f));
 					}
 				}
 			} else {
-				if(vuvuzela != null && vuvuzela.GetComponent<Vuvuzela>() != null) {
-					vuvuzela.GetComponent<Collider2D>().enabled = false;
-					iTween.FadeTo(vuvuzela, iTween.Hash("alpha", 0.0f, "time", 0.01f));
+				if(vuvuzela3 != null && vuvuzela3.GetComponent<Vuvuzela>() != null) {
+					vuvuzela3.GetComponent<Collider2D>().enabled = false;
+					iTween.FadeTo(vuvuzela3, iTween.Hash("alpha", 0.0f, "time", 0.01f));
 				}
 			}
 		}
@@ -914,12 +914,12 @@ public partial class NewPlayer : NetworkBehaviour {
 			if(!deactivated) {
 				// Touches that land over a UI element, such as the shop or power-up buttons, must
 				// not also trigger a jump.
-				bool hitShopButton = true;
+				bool allowTouch = true;
 				foreach(Touch t in Input.touches) {
 					if(EventSystem.current.IsPointerOverGameObject(t.fingerId))
-						hitShopButton = false;
+						allowTouch = false;
 				}
-				if (Input.touchCount > 0 && jumping == 0 && hitShopButton)
+				if (Input.touchCount > 0 && jumping == 0 && allowTouch)
 		    	{	                
 		    		// firstJumpProblem records whether the held-touch branch above already
 		    		// performed a wall run-jump this frame, so the touch-began branch does not
@@ -1072,12 +1072,12 @@ public partial class NewPlayer : NetworkBehaviour {
 		}
 
 		if(preparingToKick) {
-			bool hitShopButton = true;
+			bool allowTouch = true;
 			foreach(Touch t in Input.touches) {
 				if(EventSystem.current.IsPointerOverGameObject(t.fingerId))
-					hitShopButton = false;
+					allowTouch = false;
 			}
-			if(Input.touchCount > 0 && hitShopButton) {
+			if(Input.touchCount > 0 && allowTouch) {
 				if (Input.GetTouch(0).phase == TouchPhase.Began && !EventSystem.current.IsPointerOverGameObject())
 		    	{
 		    		kicks++;
@@ -1195,9 +1195,7 @@ public partial class NewPlayer : NetworkBehaviour {
 					togglePowerUps();
 				}
 
-				// This local copy shadows the lastPosition field. It holds the death position that
-				// is reported to analytics below.
-				Vector3 lastPosition = gameObject.transform.position;
+				Vector3 deathPosition = gameObject.transform.position;
 
 				if(extraLife) {
 					PlayerPrefs.SetInt("use_powerups", PlayerPrefs.GetInt("use_powerups", 0) + 1);
@@ -1290,7 +1288,7 @@ public partial class NewPlayer : NetworkBehaviour {
 					string customEvent = "DieLevel" + GameObject.Find("Canvas").GetComponent<UIControls>().level;
 					Dictionary<string, object> customparams = new Dictionary<string, object>();
         			customparams.Add("user", SystemInfo.deviceUniqueIdentifier);
-        			customparams.Add("position", lastPosition);
+        			customparams.Add("position", deathPosition);
         			customparams.Add("enemy", collider.gameObject.name);
 					Analytics.CustomEvent(customEvent, customparams);
 				}

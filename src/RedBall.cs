@@ -5,7 +5,7 @@ public partial class RedBall : NetworkBehaviour {
 	public int direction = 1;
 	public float slowMultiply = 1f;
 	public Vector3 initialPosition;
-	GameObject multiplayer;
+	GameObject localPlayer;
 	
 	void Start () {
 		GameObject player = GameObject.Find ("Player");
@@ -20,7 +20,7 @@ public partial class RedBall : NetworkBehaviour {
 				if(!auxGO.GetComponent<NetworkNewPlayer>().localP){
 					Physics2D.IgnoreCollision(auxGO.GetComponent<Collider2D>(), this.GetComponent<Collider2D>());
 				}else{
-					multiplayer = auxGO;
+					localPlayer = auxGO;
 				}
 			}
 		}
@@ -52,8 +52,8 @@ public partial class RedBall : NetworkBehaviour {
 			// In multiplayer, destroying goes through the local player's command so the server
 			// removes it everywhere.
 			if( GameObject.Find( "NetworkManager" ) != null) {
-				if(multiplayer != null)
-					multiplayer.GetComponent<NetworkNewPlayer>().CmdDestroy(this.gameObject);
+				if(localPlayer != null)
+					localPlayer.GetComponent<NetworkNewPlayer>().CmdDestroy(this.gameObject);
 				else
 					Destroy(this.gameObject);
 			} else {
@@ -66,8 +66,8 @@ public partial class RedBall : NetworkBehaviour {
 		// Passes through these named triggers and is destroyed by any other.
 		if (!collider.gameObject.name.Contains ("ManholeTrigger") && !collider.gameObject.name.Contains ("AngryKid") && !collider.gameObject.name.Contains ("CameraPoint") && !collider.gameObject.name.Contains ("GoldenBall"))
 			if( GameObject.Find( "NetworkManager" ) != null) {
-				if(multiplayer != null)
-					multiplayer.GetComponent<NetworkNewPlayer>().CmdDestroy(this.gameObject);
+				if(localPlayer != null)
+					localPlayer.GetComponent<NetworkNewPlayer>().CmdDestroy(this.gameObject);
 				else
 					Destroy(this.gameObject);
 			} else {

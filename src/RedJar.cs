@@ -6,10 +6,10 @@ public class RedJar : MonoBehaviour
     // Start is called before the first frame update    
     void Start()
     {
-        GameObject a = GameObject.Find("Player");
+        GameObject player = GameObject.Find("Player");
         // While the player is invincible the jar spawns as a trigger, so it breaks without pushing
         // the player.
-        if (a != null && a.GetComponent<NewPlayer>().invincible && this.GetComponent<Collider2D>() != null)
+        if (player != null && player.GetComponent<NewPlayer>().invincible && this.GetComponent<Collider2D>() != null)
         {
             this.GetComponent<Collider2D>().isTrigger = true;
         }

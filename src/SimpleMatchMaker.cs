@@ -65,7 +65,7 @@ public partial class SimpleMatchMaker : MonoBehaviour
 		}
     }
 
-	private void LoadOrSavePicture(Texture2D tex, Image image)
+	private void SetPicture(Texture2D tex, Image image)
 	{
 		image.sprite = Sprite.Create(tex, new Rect (0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
 	}
@@ -77,7 +77,7 @@ public partial class SimpleMatchMaker : MonoBehaviour
 	IEnumerator GetProfilePicRoutine(string url, Image image){
 		WWW www = new WWW(url);
 		yield return www;
-			LoadOrSavePicture(www.texture, image);
+			SetPicture(www.texture, image);
 		www.Dispose();
 	}
 
@@ -314,10 +314,10 @@ public partial class SimpleMatchMaker : MonoBehaviour
 				print (matches [matches.Count-1].name);
 
 				// The last listed match is joined, and its Elo score is passed back unchanged.
-				int count = matches.Count - 1;
+				int lastIndex = matches.Count - 1;
 
-				NetworkManager.singleton.matchMaker.JoinMatch (matches [count].networkId,
-				                                              defaultMatchPass, string.Empty, string.Empty, matches [count].averageEloScore, 0,
+				NetworkManager.singleton.matchMaker.JoinMatch (matches [lastIndex].networkId,
+				                                              defaultMatchPass, string.Empty, string.Empty, matches [lastIndex].averageEloScore, 0,
 				                                              OnJoinInternetMatch);
 			} else {
 				Debug.Log ("No matches in requested room! Creating an Internet match");

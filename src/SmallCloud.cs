@@ -23,10 +23,10 @@ public class SmallCloud : MonoBehaviour {
 	/// seconds matches the 82 units per second pace from 8000.
 	/// </summary>
 	void moveCloud () {
-		float randomX = 8000;
+		float startX = 8000;
 		float posY = Random.Range (-700f, -300f);
 		float timeToGo = 100;
-		gameObject.transform.localPosition = new Vector3(randomX, posY, gameObject.transform.position.z);
+		gameObject.transform.localPosition = new Vector3(startX, posY, gameObject.transform.position.z);
 		LeanTween.moveLocalX (gameObject, -200, timeToGo).setOnComplete (moveCloud);
 	}
 }

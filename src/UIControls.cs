@@ -248,9 +248,9 @@ private GameObject lifeCounterTime;
    if (coverMusic != null) {
     DontDestroyOnLoad (coverMusic);
    }
-   GameObject levelMusic = GameObject.Find("MapBackgroundMusic");
-   if(levelMusic != null){
-    DontDestroyOnLoad(levelMusic);
+   GameObject mapMusic = GameObject.Find("MapBackgroundMusic");
+   if(mapMusic != null){
+    DontDestroyOnLoad(mapMusic);
    }
 
             
@@ -357,8 +357,8 @@ private GameObject lifeCounterTime;
    }
   }
 
-  public void setNewTimeForLives(int lifes){
-   PlayerPrefs.SetInt ("lifes", PlayerPrefs.GetInt ("lifes") + lifes);
+  public void setNewTimeForLives(int livesToGive){
+   PlayerPrefs.SetInt ("lifes", PlayerPrefs.GetInt ("lifes") + livesToGive);
    // Each grant restarts a full 10-minute period from now.
    PlayerPrefs.SetString ("lives_time", DateTime.Now.AddMinutes (livesMinutes).Ticks.ToString ());
    SafePlayerPrefs.Save ();
@@ -432,9 +432,9 @@ private GameObject lifeCounterTime;
     // Unlike goToMenu, the tutorial destroys the background music rather than carrying it over.
     Destroy (coverMusic);
    }
-   GameObject levelMusic = GameObject.Find("MapBackgroundMusic");
-   if(levelMusic != null){
-    Destroy(levelMusic);
+   GameObject mapMusic = GameObject.Find("MapBackgroundMusic");
+   if(mapMusic != null){
+    Destroy(mapMusic);
    }
 
    SceneManager.LoadScene ("Tutorial1");

@@ -1009,14 +1009,14 @@ public partial class UIPopups : MonoBehaviour {
 		}
 	}
 
-	private void LoadOrSavePicture(Texture2D tex, UnityEngine.UI.Image image) {
+	private void SetPicture(Texture2D tex, UnityEngine.UI.Image image) {
 		image.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
 	}
 
 	private IEnumerator GetProfilePicRoutine(string url, UnityEngine.UI.Image image) {
 		WWW www = new WWW(url);
 		yield return www;
-		LoadOrSavePicture(www.texture, image);
+		SetPicture(www.texture, image);
 		www.Dispose();
 	}
 

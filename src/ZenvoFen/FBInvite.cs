@@ -282,16 +282,16 @@ namespace ZenvoFen
             EasyFBMaster.Instance.PrintLog("Friend's Name is " + query);
             if (!string.IsNullOrEmpty(query))
             {
-                foreach (InviteItemData leaderItem in listInvites)
+                foreach (InviteItemData inviteItem in listInvites)
                 {
-                    string leaderItemName = leaderItem.txtName.text;
-                    if (query.Length <= leaderItemName.Length && string.Equals(query, leaderItemName.Substring(0, query.Length), StringComparison.OrdinalIgnoreCase))
+                    string inviteItemName = inviteItem.txtName.text;
+                    if (query.Length <= inviteItemName.Length && string.Equals(query, inviteItemName.Substring(0, query.Length), StringComparison.OrdinalIgnoreCase))
                     {
-                        leaderItem.SetObjectState(true);
+                        inviteItem.SetObjectState(true);
                     }
                     else
                     {
-                        leaderItem.SetObjectState(false);
+                        inviteItem.SetObjectState(false);
                     }
                 }
             }

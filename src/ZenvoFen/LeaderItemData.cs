@@ -8,15 +8,11 @@ namespace ZenvoFen
         public Text txtRank;
         public Text txtScore;
 
-        /// <summary>
-        /// Parameters txtName and txtScore shadow the fields, so the fields are reached through
-        /// this.
-        /// </summary>
-        public void AssignValues(string fId, string txtName, string txtScore, string rank)
+        public void AssignValues(string fId, string playerName, string score, string rank)
         {
             fID = fId;
-            this.txtName.text = txtName;
-            this.txtScore.text = txtScore;
+            this.txtName.text = playerName;
+            this.txtScore.text = score;
             this.txtRank.text = rank;
         }
 
