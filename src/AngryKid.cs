@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Networking;
 
-public partial class AngryKid : NetworkBehaviour {
+public class AngryKid : NetworkBehaviour {
 	public RedBall redBall;
 	public float slowMultiply = 1f;
 	public bool flip;

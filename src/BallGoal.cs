@@ -2,7 +2,7 @@ using UnityEngine;
 
 using UnityEngine.SceneManagement;
 
-public partial class BallGoal : MonoBehaviour {
+public class BallGoal : MonoBehaviour {
 
 	/// <summary>
 	/// 1 when the goal lies to the left of the ball, -1 when it lies to the right; this flips the

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using Translation;
 
-public partial class Checkpoints : MonoBehaviour
+public class Checkpoints : MonoBehaviour
 {
 	public int checkpointId;
 	public bool activated = false;

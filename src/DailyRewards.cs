@@ -6,7 +6,7 @@ using Translation;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
-public partial class DailyRewards : MonoBehaviour
+public class DailyRewards : MonoBehaviour
 {
     int totalConsecutiveDays;
 

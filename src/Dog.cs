@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.Networking;
-public partial class Dog : NetworkBehaviour
+public class Dog : NetworkBehaviour
 {
     public float direction = -1f;
     public float maxX,minX;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.Networking;
 
-public partial class DogTrigger : NetworkBehaviour
+public class DogTrigger : NetworkBehaviour
 {
     public bool stopType = true;
     public bool triggered;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public partial class ElectricWire : MonoBehaviour
+public class ElectricWire : MonoBehaviour
 {
     bool state = true;
     GameObject wireCollider;

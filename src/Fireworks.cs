@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public partial class Fireworks : MonoBehaviour
+public class Fireworks : MonoBehaviour
 {
 
     GameObject[] confetties;

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
-public partial class FloatingBubble : MonoBehaviour {
+public class FloatingBubble : MonoBehaviour {
 
 	/// <summary>
 	/// Tween id, kept so the bobbing can be cancelled or restarted.

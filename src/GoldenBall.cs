@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-public partial class GoldenBall : MonoBehaviour {
+public class GoldenBall : MonoBehaviour {
 
     public bool picked;
     public int ballId;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public partial class JarWoman : MonoBehaviour
+public class JarWoman : MonoBehaviour
 {
     public float slowMultiply = 1f,slowMultiplyJar= 1f;
     public bool externalCanThrow = true;

@@ -9,7 +9,7 @@ using SimpleJSON;
 using UnityEngine.EventSystems;
 using UnityEngine.Analytics;
 
-public partial class Map : MonoBehaviour {
+public class Map : MonoBehaviour {
 	public RectTransform contentPanel;
 	public bool active = true;
 	private bool running = false;

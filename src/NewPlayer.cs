@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 using UnityStandardAssets.ImageEffects;
 using UnityEngine.Analytics;
 
-public partial class NewPlayer : NetworkBehaviour {
+public class NewPlayer : NetworkBehaviour {
 	public float speed = 100.0f;
 	public float jumpSpeed = 700.0f;
 	public float jumpWallSpeed = 700.0f;

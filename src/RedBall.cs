@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.Networking;
 
-public partial class RedBall : NetworkBehaviour {
+public class RedBall : NetworkBehaviour {
 	public int direction = 1;
 	public float slowMultiply = 1f;
 	public Vector3 initialPosition;

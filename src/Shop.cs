@@ -5,7 +5,7 @@ using CompleteProject;
 using UnityEngine.SceneManagement;
 using UnityEngine.Analytics;
 
-public partial class Shop : MonoBehaviour {
+public class Shop : MonoBehaviour {
 	public Purchaser purchaser;
 	public Button selectedButton;
 	/// <summary>

@@ -6,7 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 
-public partial class SimpleMatchMaker : MonoBehaviour
+public class SimpleMatchMaker : MonoBehaviour
 {
 	MatchInfo hostInfo;
 

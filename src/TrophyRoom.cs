@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Translation;
 
-public partial class TrophyRoom : MonoBehaviour 
+public class TrophyRoom : MonoBehaviour 
 {
     /// <summary>
     /// Indexed by trophy slot, 0 to 19, in the same order as titles, texts, coins and the

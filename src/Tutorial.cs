@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 
 using Translation;
 
-public partial class Tutorial : MonoBehaviour {
+public class Tutorial : MonoBehaviour {
 
     public int TutorialLevel = 0;    //Numero de nivel del tutorial
     private bool active = false;

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-public partial class TutorialCollider : MonoBehaviour {
+public class TutorialCollider : MonoBehaviour {
 
 /// <summary>
 /// Case number picked per collider instance; 5 and any other unlisted value do nothing.

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-public partial class UIControls : MonoBehaviour {
+public class UIControls : MonoBehaviour {
 public int level = 1;
 public bool active;
 public bool editing;

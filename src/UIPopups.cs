@@ -12,7 +12,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using ZenvoFen;
 
-public partial class UIPopups : MonoBehaviour {
+public class UIPopups : MonoBehaviour {
 
 	private string androidGameId = "<ANDROID_GAME_ID>";
 	private string iosGameId = "<IOS_GAME_ID>";

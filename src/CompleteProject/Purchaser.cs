@@ -4,7 +4,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 
 namespace CompleteProject{
-    public partial class Purchaser : MonoBehaviour, IStoreListener
+    public class Purchaser : MonoBehaviour, IStoreListener
     {
         private static IStoreController m_StoreController;
         private static IExtensionProvider m_StoreExtensionProvider;

@@ -7,7 +7,7 @@ namespace ZenvoFen
     using System.Collections.Generic;
 
 
-    public partial class FBInvite : MonoBehaviour
+    public class FBInvite : MonoBehaviour
     {
 
         /// <summary>

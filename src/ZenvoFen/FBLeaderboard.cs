@@ -6,7 +6,7 @@ namespace ZenvoFen
     using System.Collections.Generic;
     using System;
 
-    public partial class FBLeaderboard : MonoBehaviour
+    public class FBLeaderboard : MonoBehaviour
     {
         public InputField inpLeadSearcher;
         public LeaderItemData itemLeaderPref;
